@@ -1,0 +1,6 @@
+namespace LevelEngine
+{
+    public class EnemySpawnFilter
+    {
+    }
+}
