@@ -50,7 +50,7 @@ namespace Plague
                     }
                 }
             }
-            if (f.origin == LevelEngine.Ordnance.Origin.Player || f.origin == LevelEngine.Ordnance.Origin.Both)
+            if (f.origin == LevelEngine.Ordnance.Origin.player || f.origin == LevelEngine.Ordnance.Origin.neutral)
             {
                 for (int j = 0; j < EnemiesOnScreen.Count; j++)//enemy collision
                 {
@@ -115,7 +115,7 @@ namespace Plague
                     }
                 }
             }
-            else if (f.origin == LevelEngine.Ordnance.Origin.Enemy)
+            else if (f.origin == LevelEngine.Ordnance.Origin.enemy)
             {
                 for (int j = 0; j < players.Count; j++)//player collision
                 {
@@ -183,12 +183,12 @@ namespace Plague
                     {
                         GutSpewIce(wallsOnScreen[j]);
                     }
-                    else if (wallsOnScreen[j].material == LevelEngine.Wall.mat.Metal)
+                    else if (wallsOnScreen[j].material == LevelEngine.Wall.mat.metal)
                     {
                         particleEmit(l.endPosition.X, l.endPosition.Y, sprSmokeGradient, Color.DarkSalmon, 6, 10, 2 + random.Next(2), .4f, .4f, 0f);
                         particleEmit(l.endPosition.X, l.endPosition.Y, sprSmokeGradient, Color.Firebrick, 6, 10, 2 + random.Next(2), .5f, .225f, 0f);
                     }
-                    else if (wallsOnScreen[j].material == LevelEngine.Wall.mat.Stone)
+                    else if (wallsOnScreen[j].material == LevelEngine.Wall.mat.dirt)
                     {
                         for (int k = 0; k < 2; k++)
                         {
@@ -199,7 +199,7 @@ namespace Plague
                     }
                 }
             }
-            if (l.origin == LevelEngine.Ordnance.Origin.Player || l.origin == LevelEngine.Ordnance.Origin.Both)
+            if (l.origin == LevelEngine.Ordnance.Origin.player || l.origin == LevelEngine.Ordnance.Origin.neutral)
             {
                 for (int j = 0; j < EnemiesOnScreen.Count; j++)//enemy collision
                 {
@@ -245,7 +245,7 @@ namespace Plague
                     }
                 }
             }
-            else if (l.origin == LevelEngine.Ordnance.Origin.Enemy || l.origin == LevelEngine.Ordnance.Origin.Both)
+            else if (l.origin == LevelEngine.Ordnance.Origin.enemy || l.origin == LevelEngine.Ordnance.Origin.neutral)
             {
                 for (int j = 0; j < players.Count; j++)//player collision
                 {
@@ -289,7 +289,7 @@ namespace Plague
                     return;
                 }
             }
-            if (m.origin == LevelEngine.Ordnance.Origin.Player || m.origin == LevelEngine.Ordnance.Origin.Both)
+            if (m.origin == LevelEngine.Ordnance.Origin.player || m.origin == LevelEngine.Ordnance.Origin.neutral)
             {
                 for (int j = 0; j < EnemiesOnScreen.Count; j++)//enemy collision
                 {

@@ -124,7 +124,7 @@ namespace LevelEngine
                 newBullet.center.Y = position.Y + 5;
                 newBullet.rectArray[0].Width = newBullet.rectArray[0].Height = 8;
 
-                newBullet.origin = virus ? Ordnance.Origin.virus : Ordnance.Origin.enemy;
+                newBullet.origin = virus ? Ordnance.Origin.neutral : Ordnance.Origin.enemy;
                 list.Add(newBullet);
             }
 

@@ -14,6 +14,12 @@ namespace LevelEngine
 
         public static int TileWidth = 64;
         public static int TileHeight = 64;
+        public const int CELL_WIDTH = 64;
+
+        public static class Weapon
+        {
+            public const int HookShot = 9;
+        }
         public static int ScreenWidth = 1280;
         public static int ScreenHeight = 720;
         public static Rectangle FullScreen = new Rectangle(0, 0, Engine.ScreenWidth, Engine.ScreenHeight);
@@ -30,7 +36,7 @@ namespace LevelEngine
         /// </summary>
         public static Dictionary<Player.character, int> PvPCharsKills = new Dictionary<Player.character, int>();
 
-        public static int[] maxAmmo = {NormalBullet.maxAmmo, SpreadShot.maxAmmo, Laser.maxAmmo, RicochetBomb.maxAmmo, Rocket.maxAmmo, Nuke.maxAmmo, Freeze.maxAmmo, Vacuum.maxAmmo, Extend.maxAmmo, PlayerBomb.maxAmmo, Grenade.maxAmmo, BigBullet.maxAmmo, Turret.maxAmmo, 1, 1, FirstAid.maxAmmo, IncendiaryRocket.maxAmmo, Shield.maxAmmo};
+        public static int[] maxAmmo = new int[18];
 
         public static Texture2D sprPixel;
 

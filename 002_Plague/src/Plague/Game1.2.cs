@@ -58,28 +58,28 @@ namespace Plague
                             wallGrid[j, i] = wallStandard;
                             wallStandard.cellX = j;
                             wallStandard.cellY = i;
-                            wallList.Add(new TimedTrap(j * 64, i * 64, random.Next(55, 65), random.Next(85, 95), TimedTrap.Direction.SOUTH, ContentDisposable.Load<Texture2D>("Sprites/alphaGradient32")));
+                            wallList.Add(new TimedTrap(j * 64, i * 64, random.Next(55, 65), random.Next(85, 95), TimedTrap.Direction.Down, ContentDisposable.Load<Texture2D>("Sprites/alphaGradient32")));
                             continue;
                         case -510:
                             wallStandard = new WallStandard(new Vector2(j, i));
                             wallGrid[j, i] = wallStandard;
                             wallStandard.cellX = j;
                             wallStandard.cellY = i;
-                            wallList.Add(new TimedTrap(j * 64, i * 64, random.Next(55, 65), random.Next(85, 95), TimedTrap.Direction.NORTH, ContentDisposable.Load<Texture2D>("Sprites/alphaGradient32")));
+                            wallList.Add(new TimedTrap(j * 64, i * 64, random.Next(55, 65), random.Next(85, 95), TimedTrap.Direction.Up, ContentDisposable.Load<Texture2D>("Sprites/alphaGradient32")));
                             continue;
                         case -509:
                             wallStandard = new WallStandard(new Vector2(j, i));
                             wallGrid[j, i] = wallStandard;
                             wallStandard.cellX = j;
                             wallStandard.cellY = i;
-                            wallList.Add(new TimedTrap(j * 64, i * 64, random.Next(55, 65), random.Next(85, 95), TimedTrap.Direction.EAST, ContentDisposable.Load<Texture2D>("Sprites/alphaGradient32")));
+                            wallList.Add(new TimedTrap(j * 64, i * 64, random.Next(55, 65), random.Next(85, 95), TimedTrap.Direction.Right, ContentDisposable.Load<Texture2D>("Sprites/alphaGradient32")));
                             continue;
                         case -508:
                             wallStandard = new WallStandard(new Vector2(j, i));
                             wallGrid[j, i] = wallStandard;
                             wallStandard.cellX = j;
                             wallStandard.cellY = i;
-                            wallList.Add(new TimedTrap(j * 64, i * 64, random.Next(55, 65), random.Next(85, 95), TimedTrap.Direction.WEST, ContentDisposable.Load<Texture2D>("Sprites/alphaGradient32")));
+                            wallList.Add(new TimedTrap(j * 64, i * 64, random.Next(55, 65), random.Next(85, 95), TimedTrap.Direction.Left, ContentDisposable.Load<Texture2D>("Sprites/alphaGradient32")));
                             continue;
                         case -494:
                             animSprite = new AnimatedSprite(ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\rpg2_towerEntrance"));

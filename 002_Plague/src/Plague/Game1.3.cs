@@ -502,10 +502,10 @@ namespace Plague
                             Color textColor = Color.DarkGray;
                             switch (player.name)
                             {
-                                case Player.character.Dirby: textColor = Color.Blue; break;
-                                case Player.character.Hazard: textColor = Color.Yellow; break;
-                                case Player.character.Syn: textColor = Color.Crimson; break;
-                                case Player.character.Jayce: textColor = Color.Green; break;
+                                case Player.character.Beta: textColor = Color.Blue; break;
+                                case Player.character.Glitch: textColor = Color.Yellow; break;
+                                case Player.character.Ram: textColor = Color.Crimson; break;
+                                case Player.character.Reboot: textColor = Color.Green; break;
                             }
                             DrawOutlineText(font, "P" + (player.controllerIndex + 1), (player.Center - camera.Position - debugPosY * 4) * camera.zoomScale + screenCenter - font.MeasureString("P" + (player.controllerIndex + 1)) / 2, textColor, Color.Gray);
                         }

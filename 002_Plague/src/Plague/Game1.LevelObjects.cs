@@ -72,7 +72,7 @@ namespace Plague {
 					levelBoss = new BossScorpion(LoadTexture("animScorpionBoss"), sprGreenLaser, alphaGradient, new Vector2(10914f, 1374f), camera, 500);
 					levelBoss.deathDialog = loadDialog("Scripts/0-1 Boss Outro", Vector2.Zero);
 					screenLocks.Add(new ScreenLock(new Rectangle(10624, 1216, 0, 0), new Rectangle(10112, 128, 0, 1472), levelBoss, loadDialog("Scripts/0-1 Boss Intro", Vector2.Zero), 0.575f, 0.575f));
-					setWallMaterial(Wall.mat.Metal);
+					setWallMaterial(Wall.mat.metal);
 					break;
 				case 1:
 					addSpawnPoint(0, new[] { Enemies.VirusFodder, Enemies.Armadillo, Enemies.Pelican, Enemies.VirusFodder });
@@ -109,7 +109,7 @@ namespace Plague {
 					levelBoss = new BossDirby(LoadTexture("animDirbyBoss"), ContentDisposable.Load<Texture2D>("Sprites/Enemies/Bosses/spr_enm_dirbyHat"), new Vector2(13824f, 1088f), 1000);
 					levelBoss.deathDialog = loadDialog("Scripts/1-1 Boss Outro", Vector2.Zero);
 					screenLocks.Add(new ScreenLock(new Rectangle(13120, 640, 0, 0), new Rectangle(12800, 0, 0, 1344), levelBoss, loadDialog("Scripts/1-1 Boss Intro", Vector2.Zero), 0.675f, camera.maxZoom));
-					setWallMaterial(Wall.mat.Stone);
+					setWallMaterial(Wall.mat.dirt);
 					wallList.Add(new SecretAreaObject(ContentDisposable.Load<Texture2D>("Sprites/LevelSpecific/plt1_sct_1"), new Vector2(11264f, 768f), new Vector2(384f, 192f), -Vector2.UnitX * 64f));
 					break;
 				case 2:
@@ -134,7 +134,7 @@ namespace Plague {
 					lockGroup(new Rectangle((int)lockPosition.X, 0, 0, 1408), new Rectangle((int)lockPosition.X, 0, 0, 1408), 0.6f);
 
 					warpToBoss = new Vector2(29645f, 832f);
-					setWallMaterial(Wall.mat.Stone);
+					setWallMaterial(Wall.mat.dirt);
 					wallList.Add(new SecretAreaObject(ContentDisposable.Load<Texture2D>("Sprites/LevelSpecific/plt2_sct_1"), new Vector2(26624f, 0f), new Vector2(192f, 384f), -Vector2.UnitX * 64f));
 					break;
 				case 3:
@@ -158,7 +158,7 @@ namespace Plague {
 					levelBoss = new VirusFlytrap(LoadTexture("animFlytrapBoss"), LoadTexture("sprFlytrapSeed"), LoadTexture("sprFlytrapVine"), new Vector2(22720f, 1728f), camera, 1000);
 					levelBoss.deathDialog = loadDialog("Scripts/1-3 Boss Outro", Vector2.Zero);
 					screenLocks.Add(new ScreenLock(new Rectangle(21888, 1728, 0, 0), new Rectangle(21184, 832, 0, 1408), levelBoss, loadDialog("Scripts/1-3 Boss Intro", Vector2.Zero), 0.6f, 0.6f));
-					setWallMaterial(Wall.mat.Stone);
+					setWallMaterial(Wall.mat.dirt);
 					wallList.Add(new SecretAreaObject(ContentDisposable.Load<Texture2D>("Sprites/LevelSpecific/plt3_sct_1"), new Vector2(18048f, 1536f), new Vector2(896f, 192f), Vector2.Zero));
 					break;
 				case 4:
@@ -213,7 +213,7 @@ namespace Plague {
 					sprite.currentAnimation = "anim";
 					NPCs.Add(sprite);
 
-					setWallMaterial(Wall.mat.Stone);
+					setWallMaterial(Wall.mat.dirt);
 					sprTVBehind = ContentDisposable.Load<Texture2D>("Sprites/LevelSpecific/sho1_TVBehind");
 					sprTVInFront = ContentDisposable.Load<Texture2D>("Sprites/LevelSpecific/sho1_TVInFront");
 					sprTVCrack = ContentDisposable.Load<Texture2D>("Sprites/LevelSpecific/sho1_TVCrack");
@@ -247,7 +247,7 @@ namespace Plague {
 					levelBoss = new BossGear(LoadTexture("animGearBoss"), LoadTexture("animGearBossMini"), enemyList, 21120f, 832f, 800f);
 					levelBoss.deathDialog = loadDialog("Scripts/2-2 Boss Outro", Vector2.Zero);
 					screenLocks.Add(new ScreenLock(new Rectangle(21184, 1024, 0, 0), new Rectangle(20160, 0, 0, 1408), levelBoss, loadDialog("Scripts/2-2 Boss Intro", Vector2.Zero), 0.6f, 0.6f));
-					setWallMaterial(Wall.mat.Metal);
+					setWallMaterial(Wall.mat.metal);
 					break;
 				case 6:
 					addSpawnPoint(0, new[] { Enemies.VirusFlying, Enemies.VirusFlying, Enemies.VirusFlying });
@@ -264,7 +264,7 @@ namespace Plague {
 					levelBoss.deathDialog = loadDialog("Scripts/2-3 Boss Outro", Vector2.Zero);
 					screenLocks.Add(new ScreenLock(new Rectangle(21089, 0, 0, 0), new Rectangle(20477, 0, 0, 1344), levelBoss, loadDialog("Scripts/2-3 Boss Intro", Vector2.Zero), 0.6f, 0.6f));
 					warpToBoss = new Vector2(19755f, 832f);
-					setWallMaterial(Wall.mat.Metal);
+					setWallMaterial(Wall.mat.metal);
 					break;
 				case 7:
 					addSpawnPoint(0, new[] { Enemies.Knight, Enemies.VirusFodder, Enemies.Knight, Enemies.Goblin, Enemies.VirusFlame, Enemies.VirusFodder });
@@ -282,7 +282,7 @@ namespace Plague {
 					lockGroup(new Rectangle((int)lockPosition.X, (int)lockPosition.Y, 0, 640), new Rectangle((int)lockPosition.X, (int)lockPosition.Y, 0, 1088), 0.6f);
 
 					dialogScenes.Add(loadDialog("Scripts/3-1", dialogScenePositions[0]));
-					setWallMaterial(Wall.mat.Stone);
+					setWallMaterial(Wall.mat.dirt);
 					warpToBoss = new Vector2(18955f, 2752f);
 					levelBoss = new BossAirship(LoadTexture("animAirship"), LoadTexture("animAirshipBomb"), LoadTexture("sprOrc"), new Vector2(20044f, 2434f), 2000f);
 					levelBoss.deathDialog = loadDialog("Scripts/3-1 Boss Outro", Vector2.Zero);
@@ -301,7 +301,7 @@ namespace Plague {
 					dialogScenes.Add(loadDialog("Scripts/3-2", dialogScenePositions[0]));
 					dialogScenes.Add(loadDialog("Scripts/3-2 Outro", dialogScenePositions[1]));
 					warpToBoss = new Vector2(31071f, 2816f);
-					setWallMaterial(Wall.mat.Stone);
+					setWallMaterial(Wall.mat.dirt);
 					break;
 				case 9:
 					addSpawnPoint(0, new[] { Enemies.Knight, Enemies.VirusFodder, Enemies.Goblin });
@@ -340,14 +340,14 @@ namespace Plague {
 
 					dialogScenes.Add(loadDialog("Scripts/3-3", dialogScenePositions[0]));
 					warpToBoss = new Vector2(4310f, 1024f);
-					setWallMaterial(Wall.mat.Stone);
+					setWallMaterial(Wall.mat.dirt);
 					levelBoss = new BossRedneckDragon(LoadTexture("animDragonBoss"), sprRedBullet, 5900, 1152, 1700);
 					levelBoss.deathDialog = loadDialog("Scripts/3-3 Boss Outro", Vector2.Zero);
 					screenLocks.Add(new ScreenLock(new Rectangle(5120, 672, 0, 0), new Rectangle(4480, 832, 1280, 320), levelBoss, loadDialog("Scripts/3-3 Boss Intro", Vector2.Zero), 0.6f, 0.6f));
 					WallStandard elevator = new WallStandard(ContentDisposable.Load<Texture2D>("Sprites/LevelSpecific/RPG_3_Elevator"), 70f, 23f, 179f, 7, 1280);
 					weaponSpawnPoints.Add(new WeaponSpawn(sprWeaponSpawn, weaponTextures, sprHealthPickup, 76f, 179f));
 					weaponSpawnPoints.Add(new WeaponSpawn(sprWeaponSpawn, weaponTextures, sprHealthPickup, 83f, 179f));
-					elevator.material = Wall.mat.Stone;
+					elevator.material = Wall.mat.dirt;
 					wallList.Add(elevator);
 					break;
 				case 10:
@@ -528,7 +528,7 @@ namespace Plague {
 				case 1:
 				case 2:
 				case 4:
-					setWallMaterial(Wall.mat.Stone);
+					setWallMaterial(Wall.mat.dirt);
 					break;
 				}
 			}

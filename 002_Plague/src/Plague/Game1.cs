@@ -115,7 +115,7 @@ namespace Plague
 			//Character Select
 			charPortraits[Player.character.Beta] = Content.Load<Texture2D>("Sprites\\Dialog\\dia_beta");
 			charPortraits[Player.character.Glitch] = Content.Load<Texture2D>("Sprites\\Dialog\\dia_glitch");
-			charPortraits[Player.character.RAM] = Content.Load<Texture2D>("Sprites\\Dialog\\dia_ram");
+			charPortraits[Player.character.Ram] = Content.Load<Texture2D>("Sprites\\Dialog\\dia_ram");
 			charPortraits[Player.character.Reboot] = Content.Load<Texture2D>("Sprites\\Dialog\\dia_reboot");
 			sprChsFrame = Content.Load<Texture2D>("Interface/CharacterSelect/spr_int_character_select");
 			sprCharDoor = Content.Load<Texture2D>("Interface/CharacterSelect/spr_int_character_select_door");

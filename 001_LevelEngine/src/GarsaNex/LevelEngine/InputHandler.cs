@@ -46,6 +46,11 @@ namespace LevelEngine
             get { return gamePadHandler.GamePads; }
         }
 
+        public bool PreviousExitGesture(int playerIndex)
+        {
+            return gamePadHandler.WasButtonPressed(playerIndex, Buttons.Back) || keyboard.WasKeyPressed(Keys.Escape);
+        }
+
     }
 
 

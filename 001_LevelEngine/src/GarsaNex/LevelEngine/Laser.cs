@@ -134,7 +134,7 @@ namespace LevelEngine
                 }
             }
 
-            if (origin == Origin.friendly || origin == Origin.neutral)
+            if (origin == Origin.player || origin == Origin.neutral)
             {
                 for (int i = 0; i < enemyList.Count; i++)
                 {

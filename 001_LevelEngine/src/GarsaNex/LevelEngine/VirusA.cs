@@ -76,7 +76,7 @@ namespace LevelEngine
                 }
 
 
-                int offset = Math.Abs(closestPlayer.Center.X - Center.X);
+                int offset = (int)Math.Abs(closestPlayer.Center.X - Center.X);
                 
 
 

@@ -93,7 +93,7 @@ namespace Plague
             }
         }
         #region Particle Emitters
-        void particleEmit(float xOrigin, float yOrigin, Texture2D texture, Color color, int distFromOrigin, int maxLife, int partSpeed, float moveAngle, int angleWidth, float startingAlpha, float scale, float gravity, bool additive, float rotationRate, bool resetRotation, bool behindCollision)
+        void particleEmit(float xOrigin, float yOrigin, Texture2D texture, Color color, int distFromOrigin, int maxLife, int partSpeed, float moveAngle, int angleWidth, float startingAlpha, float scale, float gravity = 0, bool additive = true, float rotationRate = 0, bool resetRotation = false, bool behindCollision = false)
         {
             while (pI < maxParticles)
             {
@@ -129,7 +129,7 @@ namespace Plague
                 pI++;
             }
         }
-        void particleEmit(float xOrigin, float yOrigin, Texture2D texture, Color color, int distFromOrigin, int maxLife, int partSpeed, float startingAlpha, float scale, float gravity, bool additive)
+        void particleEmit(float xOrigin, float yOrigin, Texture2D texture, Color color, int distFromOrigin, int maxLife, int partSpeed, float startingAlpha, float scale, float gravity = 0, bool additive = true)
         {
             while (pI < maxParticles)
             {

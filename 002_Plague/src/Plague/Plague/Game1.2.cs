@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 using LevelEngine;
 
@@ -45,7 +44,7 @@ namespace Plague
                 }
             }
 
-            if (a.origin == Ordnance.Origin.Friendly || a.origin == Ordnance.Origin.Both)
+            if (a.origin == Ordnance.Origin.player || a.origin == Ordnance.Origin.neutral)
             {
                 for (int q = 0; q < EnemiesOnScreen.Count; q++)       // check enemy collisions
                     if (EnemiesOnScreen[q].CheckOrdCollision(a))
@@ -190,12 +189,12 @@ namespace Plague
 
                     if (wallsOnScreen[q].frozen)
                         GutSpewIce(wallsOnScreen[q]);
-                    else if (wallsOnScreen[q].material == Wall.mat.Wood)
+                    else if (wallsOnScreen[q].material == Wall.mat.dirt)
                     {
                         particleEmit(a.rectArray[0].Center.X, a.rectArray[0].Center.Y, sprSmokeGradient, Color.BurlyWood, 8, 15, 2 + random.Next(2), 0.4f, 0.6f, 0, true);
                         particleEmit(a.rectArray[0].Center.X, a.rectArray[0].Center.Y, sprSmokeGradient, Color.Chocolate, 8, 15, 2 + random.Next(2), 0.5f, 0.45f, 0, true);
                     }
-                    else if (wallsOnScreen[q].material == Wall.mat.Metal)
+                    else if (wallsOnScreen[q].material == Wall.mat.metal)
                     {
                         for (int w = 0; w < 3; w++)
                             particleEmitSpark(a.rectArray[0].Center.X, a.rectArray[0].Center.Y, 64 + random.Next(16));
@@ -214,7 +213,7 @@ namespace Plague
                 }
             }
 
-            if (a.origin == Ordnance.Origin.Friendly || a.origin == Ordnance.Origin.Both)
+            if (a.origin == Ordnance.Origin.player || a.origin == Ordnance.Origin.neutral)
             {
                 for (int q = 0; q < EnemiesOnScreen.Count; q++)       // check enemy collisions
                     if (EnemiesOnScreen[q].CheckOrdCollision(a))
@@ -288,12 +287,12 @@ namespace Plague
 
                             if (wallsOnScreen[q].frozen)
                                 GutSpewIce(wallsOnScreen[q]);
-                            else if (wallsOnScreen[q].material == Wall.mat.Wood)
+                            else if (wallsOnScreen[q].material == Wall.mat.dirt)
                             {
                                 particleEmit(a.rectArray[0].Center.X, a.rectArray[0].Center.Y, sprSmokeGradient, Color.BurlyWood, 8, 15, 2 + random.Next(2), 0.4f, 0.6f, 0, true);
                                 particleEmit(a.rectArray[0].Center.X, a.rectArray[0].Center.Y, sprSmokeGradient, Color.Chocolate, 8, 15, 2 + random.Next(2), 0.5f, 0.45f, 0, true);
                             }
-                            else if (wallsOnScreen[q].material == Wall.mat.Metal && a.createSparks)
+                            else if (wallsOnScreen[q].material == Wall.mat.metal && a.createSparks)
                             {
                                 for (int w = 0; w < 3; w++)
                                     particleEmitSpark(a.rectArray[0].Center.X, a.rectArray[0].Center.Y, 64 + random.Next(16));
@@ -365,7 +364,7 @@ namespace Plague
                                 8
                             );
 
-                            b.origin = Ordnance.Origin.Enemy;
+                            b.origin = Ordnance.Origin.enemy;
 
                             ordnanceList.Add(b);
                         }
@@ -378,7 +377,7 @@ namespace Plague
                 }
             }
 
-            if (a.origin == Ordnance.Origin.Friendly || a.origin == Ordnance.Origin.Both)
+            if (a.origin == Ordnance.Origin.player || a.origin == Ordnance.Origin.neutral)
             {
                 for (int q = 0; q < EnemiesOnScreen.Count; q++)       // check enemy collisions
                     if (EnemiesOnScreen[q].CheckOrdCollision(a))
@@ -433,7 +432,7 @@ namespace Plague
             }
 
             /*      PLAYER COLLISION      */
-            if (a.origin == Ordnance.Origin.Enemy || a.origin == Ordnance.Origin.Both)
+            if (a.origin == Ordnance.Origin.enemy || a.origin == Ordnance.Origin.neutral)
             {
                 for (int q = 0; q < players.Count; q++)       // check player collisions
                     if (players[q].alive && players[q].respawnTimer == 0 && a.RectsColliding(players[q].rect))
@@ -456,7 +455,7 @@ namespace Plague
                                     8
                                 );
 
-                                b.origin = Ordnance.Origin.Enemy;
+                                b.origin = Ordnance.Origin.enemy;
 
                                 ordnanceList.Add(b);
                             }
@@ -515,7 +514,7 @@ namespace Plague
                 }
             }
 
-            if (a.origin == Ordnance.Origin.Friendly || a.origin == Ordnance.Origin.Both)
+            if (a.origin == Ordnance.Origin.player || a.origin == Ordnance.Origin.neutral)
             {
                 for (int q = 0; q < EnemiesOnScreen.Count; q++)       // check enemy collisions
                     if (EnemiesOnScreen[q].CheckOrdCollision(a))

@@ -766,7 +766,7 @@ namespace Plague
                             {
                                 ActivateGame();
                             }
-                            else if (transitionTimer < 0)
+                            else if (transitionTimer < 0 || (selectDifficulty && transitionTimer == 15))
                             {
                                 if (!(selectDifficulty))
                                 {
@@ -1131,16 +1131,16 @@ namespace Plague
                                                 switch (charSelected[i])
                                                 {
                                                     case 0:
-                                                    CreatePlayer(i, Player.character.Cobra);
+                                                    CreatePlayer(i, Player.character.Beta);
                                                     break;
                                                     case 1:
-                                                    CreatePlayer(i, Player.character.Metarex);
+                                                    CreatePlayer(i, Player.character.Glitch);
                                                     break;
                                                     case 2:
-                                                    CreatePlayer(i, Player.character.Duke);
+                                                    CreatePlayer(i, Player.character.Ram);
                                                     break;
                                                     case 3:
-                                                    CreatePlayer(i, Player.character.Goliath);
+                                                    CreatePlayer(i, Player.character.Reboot);
                                                     break;
                                                     default:
                                                     return;
@@ -1183,7 +1183,7 @@ namespace Plague
                                         {
                                             player.HP = 100;
                                             player.alive = true;
-                                            if (!Engine.PvP || currentPvPRules == PvPRules.FirstTo5)
+                                            if (!Engine.PvP || currentPvPRules == PvPRules.LMS)
                                             {
                                                 playerLives[player.controllerIndex]--;
                                             }
@@ -1470,7 +1470,7 @@ namespace Plague
                                             melee m = new melee(player, damage[0]);
                                             player.melee = m;
                                             meleeList.Add(m);
-                                            if (player.name == Player.character.Duke)
+                                            if (player.name == Player.character.Ram)
                                             {
                                                 player.characterDrawOffset.Y = -32;
                                             }
@@ -1526,7 +1526,7 @@ namespace Plague
                                                         player.burst = 0;
                                                         wp.OnGround = false;
                                                         wp.position.X = player.Center.X - wp.rect.Width / 2;
-                                                        wp.position.Y = player.position.Y - wp.rect.Height - (player.name == Player.character.Duke ? 25 : 0);
+                                                        wp.position.Y = player.position.Y - wp.rect.Height - (player.name == Player.character.Ram ? 25 : 0);
                                                         wp.velocity = Vector2.Zero;
                                                         wp.rectUpdate();
                                                         break;
@@ -1939,7 +1939,7 @@ namespace Plague
 
                                                 NPCs.Add(luis);
 
-                                                AnimatedSprite peldenor = new AnimatedSprite(sprPeldenor);
+                                                AnimatedSprite peldenor = new AnimatedSprite(sprMaurice);
                                                 peldenor.Position = new Vector2(22784, 2368);
                                                 peldenor.Animations.Add("anim", new FrameAnimation(7, 258, 243, 0, 0));
                                                 peldenor.OriginOffset = new Vector2(peldenor.texture.Width / 2, peldenor.texture.Height);
@@ -2092,7 +2092,7 @@ namespace Plague
                                             playerCollideHUD[ii] = true;
                                         }
                                     }
-                                    if (updateTimer % 2 == 0 && EnemiesOnScreen[i].material == Enemy.mat.Virus)
+                                    if (updateTimer % 2 == 0 && EnemiesOnScreen[i].material == Enemy.mat.virus)
                                     {
                                         if (!EnemiesOnScreen[i].superEnemy)
                                         {
@@ -2504,7 +2504,7 @@ namespace Plague
                                             for (int j = 0; j < 16; j++)
                                             {
                                                 bullet b2 = new bullet(b.sprite, b.center.X, b.center.Y, j * 22.5f + offset, 24, 2, 8, 0, 8);
-                                                b2.origin = Ordnance.Origin.E;
+                                                b2.origin = Ordnance.Origin.enemy;
                                                 ordnanceList.Add(b2);
                                             }
                                             b.alive = false;
@@ -2531,7 +2531,7 @@ namespace Plague
                                         {
                                             if (f.flame)
                                             {
-                                                if (f.origin == Ordnance.Origin.A)
+                                                if (f.origin == Ordnance.Origin.player)
                                                 {
                                                     particleEmit(f.center.X, f.center.Y, sprSmokeGradient, flameColor1, 2, 13, 4, 0.65f, 0.8f, -0.9f, true);
                                                     particleEmit(f.center.X, f.center.Y, sprSmokeGradient, flameColor2, 2, 10, 4, 0.5f, 0.85f, -0.9f, true);
@@ -2580,7 +2580,7 @@ namespace Plague
                                         rocket r = (rocket)ordnanceList[i];
                                         r.Update(screenRect);
                                         OrdnanceCollisions(r);
-                                        if (r.target is null && r.origin == Ordnance.Origin.A)
+                                        if (r.target is null && r.origin == Ordnance.Origin.player)
                                         {
                                             Enemy closestEnemy = null;
                                             float closestDistance = 999999; //Large value that exceeds any distance in the level hopefully
@@ -2666,7 +2666,7 @@ namespace Plague
                                             Enemy.mat enemyMaterial = b.enemyMat[j];
                                             switch (enemyMaterial)
                                             {
-                                                case Enemy.mat.Organic:
+                                                case Enemy.mat.organic:
                                                     for (int k = 0; k < 2; k++)
                                                     {
                                                         particleEmit((float)b.rectArray[0].Center.X, (float)b.rectArray[0].Center.Y
@@ -2674,7 +2674,7 @@ namespace Plague
                                                             b.enemyAngle[j] + b.angleDiff[j], 5, 3f, 1f, 0.15f, false, 0.15f);
                                                     }
                                                     break;
-                                                case Enemy.mat.Metallic:
+                                                case Enemy.mat.mechanical:
                                                     for (int k = 0; k < 2; k++)
                                                     {
                                                         particleEmit((float)b.rectArray[0].Center.X, (float)b.rectArray[0].Center.Y
@@ -2682,7 +2682,7 @@ namespace Plague
                                                             b.enemyAngle[j] + b.angleDiff[j], 5, 3f, 1f, 0.15f, false, 0.15f);
                                                     }
                                                     break;
-                                                case Enemy.mat.Virus:
+                                                case Enemy.mat.virus:
                                                     for (int k = 0; k < 2; k++)
                                                     {
                                                         particleEmit((float)b.rectArray[0].Center.X, (float)b.rectArray[0].Center.Y
@@ -2715,7 +2715,7 @@ namespace Plague
                                         {
                                             if (!(ordnanceList[j] is shield) && !(ordnanceList[j] is Laser) && !(ordnanceList[j] is BlackHole))
                                             {
-                                                if (ordnanceList[j].origin == Ordnance.Origin.E || ordnanceList[j].origin == Ordnance.Origin.O || Engine.PvP)
+                                                if (ordnanceList[j].origin == Ordnance.Origin.enemy || ordnanceList[j].origin == Ordnance.Origin.neutral || Engine.PvP)
                                                 {
                                                     for (int k = 0; k < ordnanceList[j].rectArray.Length; k++)
                                                     {
@@ -2770,7 +2770,7 @@ namespace Plague
                                         Enemy.mat enMat = EnemiesOnScreen[i].material;
                                         switch (enMat)
                                         {
-                                            case Enemy.mat.Metallic:
+                                            case Enemy.mat.mechanical:
                                                 PlaySound(sndRocket, EnemiesOnScreen[i].rect.Center.X, 0.9f + (float)(EnemiesOnScreen[i].maxHP) / 150f, (float)(EnemiesOnScreen[i].maxHP) / -200 - 0.1f + (float)(random.NextDouble() * 0.4f));
                                                 for (int j = 0; j < (EnemiesOnScreen[i].rect.Width + EnemiesOnScreen[i].rect.Height) / 6; j++)
                                                 {
@@ -2785,7 +2785,7 @@ namespace Plague
                                                         0.15f, 2f, 0f, true);
                                                 }
                                                 break;
-                                            case Enemy.mat.Organic:
+                                            case Enemy.mat.organic:
                                                 PlaySound(sndSplat[random.Next(sndSplat.Length)], EnemiesOnScreen[i].rect.Center.X, 0.4f, -0.3f + (float)(random.NextDouble() * 0.25));
                                                 for (int j = 0; j < (EnemiesOnScreen[i].rect.Width + EnemiesOnScreen[i].rect.Height) / 6; j++)
                                                 {
@@ -2800,7 +2800,7 @@ namespace Plague
                                                         0.15f, 2f, 0f, false);
                                                 }
                                                 break;
-                                            case Enemy.mat.Virus:
+                                            case Enemy.mat.virus:
                                                 PlaySound(sndVirusDeath[random.Next(sndVirusDeath.Length)], EnemiesOnScreen[i].rect.Center.X, 0.3f + (float)(EnemiesOnScreen[i].maxHP) / 150f, (float)(EnemiesOnScreen[i].maxHP) / -200 - 0.1f + (float)(random.NextDouble() * 0.25));
                                                 for (int j = 0; j < (EnemiesOnScreen[i].rect.Width + EnemiesOnScreen[i].rect.Height) / 6; j++)
                                                 {
@@ -2829,7 +2829,7 @@ namespace Plague
                                 {
                                     if (!wallsOnScreen[i].alive && !wallsOnScreen[i].frozen)
                                     {
-                                        if (wallsOnScreen[i].material == Wall.mat.Wood)
+                                        if (wallsOnScreen[i].material == Wall.mat.dirt)
                                         {
                                             for (int j = 0; j < wallsOnScreen[i].rect.Width / 9; j++)
                                             {

@@ -55,7 +55,7 @@ namespace Plague
                         if (SelectPvPRules)
                         {
                             DrawOutlineText(font2, "Select Rules", new Vector2(screenCenter.X - (int)font2.MeasureString("Select Rules").X / 2, screenCenter.Y - 72 - 64f), Color.Ivory, Color.Black);
-                            spriteBatch.Draw(currentPvPRules == PvPRules.NoDeath ? btnPmuBkgHighlighted : btnPmuBkg, new Vector2(screenCenter.X - 190, screenCenter.Y - 33), Color.White);
+                            spriteBatch.Draw(currentPvPRules == PvPRules.LMS ? btnPmuBkgHighlighted : btnPmuBkg, new Vector2(screenCenter.X - 190, screenCenter.Y - 33), Color.White);
                             DrawOutlineText(font, "Last Man Standing (4 lives)", new Vector2(screenCenter.X - (int)font.MeasureString("Last Man Standing (4 lives)").X / 2, screenCenter.Y + 33 - 62), Color.White, Color.Black);
                             spriteBatch.Draw(currentPvPRules == PvPRules.FirstTo5 ? btnPmuBkgHighlighted : btnPmuBkg, new Vector2(screenCenter.X - 190, screenCenter.Y), Color.White);
                             DrawOutlineText(font, "First to 5 kills", new Vector2(screenCenter.X - (int)font.MeasureString("First to 5 kills").X / 2, screenCenter.Y + 66 - 62), Color.White, Color.Black);
@@ -259,7 +259,7 @@ namespace Plague
                                     v.Y = portaitRect.Y + 128;
 
                                     spriteBatch.Draw(sprChsNames[buttonHighlighted[i]], v,
-                                        null, new Color(255, 255, 255, (byte)(255 - charJustSelectedTimer[i] * 32)),
+                                        null, new Color(255, 255, 255, (int)(byte)(255 - charJustSelectedTimer[i] * 32)),
                                         buttonHighlighted[i] == 3 ? -0.25f : 0f,
                                         new Vector2(sprChsNames[buttonHighlighted[i]].Width,
                                             sprChsNames[buttonHighlighted[i]].Height) / 2,
@@ -634,7 +634,7 @@ namespace Plague
                             if (Engine.CurrentLevel == 12 && levelBoss.active && levelBoss.alive)
                             {
                                 BossFinal temp = (BossFinal)levelBoss;
-                                if (temp.AI == BossFinal.AIState.Laser3)
+                                if (temp.AI == BossFinal.AIState.Laser)
                                     temp.DrawLaser(spriteBatch);
                             }
 
@@ -798,7 +798,7 @@ namespace Plague
 
                             if (PvPTimer > 0)
                             {
-                                string ruleName = currentPvPRules == PvPRules.NoDeath ? "Last Man Standing" : "First to 5";
+                                string ruleName = currentPvPRules == PvPRules.LMS ? "Last Man Standing" : "First to 5";
                                 DrawOutlineText(font2, ruleName, screenCenter - debugPosY * 5 - font2.MeasureString(ruleName) / 2, Color.White, Color.Black);
                                 if (PvPTimer > 180)
                                     spriteBatch.DrawString(font2, "3", screenCenter, Color.White, 0,

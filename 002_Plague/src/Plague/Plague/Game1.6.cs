@@ -10,7 +10,6 @@ using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 using System.Xml.Serialization;
 #endregion
@@ -118,7 +117,7 @@ namespace Plague
                 DrawOutlineText(font, "Walls on screen = " + wallsOnScreen.Count, debugPosX * 2 + debugPosY * 11, Color.White, Color.Black);
                 DrawOutlineText(font, "Enemy count = " + (enemyList.Count + screenLocks.SelectMany(item => item.linkedSpawnPoints).Sum(item => item.enemiesToSpawn.Count)), debugPosX * 2 + debugPosY * 12, Color.White, Color.Black);
                 DrawOutlineText(font, "Ordnance count = " + ordnanceList.Count, debugPosX * 2 + debugPosY * 13, Color.White, Color.Black);
-                DrawOutlineText(font, "Enemy Ordnance Count = " + ordnanceList.Where(item => item.origin == LevelEngine.Ordnance.Origin.Enemy).Count(), debugPosX * 2 + debugPosY * 14, Color.White, Color.Black);
+                DrawOutlineText(font, "Enemy Ordnance Count = " + ordnanceList.Where(item => item.origin == LevelEngine.Ordnance.Origin.enemy).Count(), debugPosX * 2 + debugPosY * 14, Color.White, Color.Black);
                 DrawOutlineText(font, "Particle count = " + particles.Where(item => item.lifeLeft > 0).Count(), debugPosX * 2 + debugPosY * 15, Color.White, Color.Black);
                 DrawOutlineText(font, "Ordnance Updating = " + ordnanceList.Where(item => item.alive).Count(), debugPosX * 2 + debugPosY * 16, Color.White, Color.Black);
                 DrawOutlineText(font, "Camera position = " + camera.Position.X + " " + camera.Position.Y, debugPosX * 2 + debugPosY * 18, Color.White, Color.Black);

@@ -458,15 +458,15 @@ namespace Plague
                     break;
 
                 case Enemies.RtypeHeavyFormX:
-                    ret = new LevelEngine.RTypeFormation(ContentDisposable.Load<Texture2D>("Sprites/Enemies/Shooter/spr_Ene_sho_heavyspace"), typeof(LevelEngine.RTypeHeavy), this.sprLaserBullet, enemyList, 0, 0, LevelEngine.RTypeFormation.Formations.Vertical);
+                    ret = new LevelEngine.RTypeFormation(ContentDisposable.Load<Texture2D>("Sprites/Enemies/Shooter/spr_Ene_sho_heavyspace"), typeof(LevelEngine.RTypeHeavy), this.sprLaserBullet, enemyList, 0, 0, LevelEngine.RTypeFormation.Formations.X);
                     break;
 
                 case Enemies.RtypeMediumFormX:
-                    ret = new LevelEngine.RTypeFormation(ContentDisposable.Load<Texture2D>("Sprites/Enemies/Shooter/spr_Ene_sho_mediumspace"), typeof(LevelEngine.RTypeMed), this.sprLaserBullet, enemyList, 0, 0, LevelEngine.RTypeFormation.Formations.Vertical);
+                    ret = new LevelEngine.RTypeFormation(ContentDisposable.Load<Texture2D>("Sprites/Enemies/Shooter/spr_Ene_sho_mediumspace"), typeof(LevelEngine.RTypeMed), this.sprLaserBullet, enemyList, 0, 0, LevelEngine.RTypeFormation.Formations.X);
                     break;
 
                 case Enemies.RtypeLightFormX:
-                    ret = new LevelEngine.RTypeFormation(ContentDisposable.Load<Texture2D>("Sprites/Enemies/Shooter/spr_Ene_sho_lightspace"), typeof(LevelEngine.RTypeLight), this.sprLaserBullet, enemyList, 0, 0, LevelEngine.RTypeFormation.Formations.Vertical);
+                    ret = new LevelEngine.RTypeFormation(ContentDisposable.Load<Texture2D>("Sprites/Enemies/Shooter/spr_Ene_sho_lightspace"), typeof(LevelEngine.RTypeLight), this.sprLaserBullet, enemyList, 0, 0, LevelEngine.RTypeFormation.Formations.X);
                     break;
 
                 case Enemies.RtypeHeavyFormSq:

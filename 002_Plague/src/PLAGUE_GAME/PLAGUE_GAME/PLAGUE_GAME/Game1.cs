@@ -6,8 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using LevelEngine;
-using LevelEngine.Entities;
-using LevelEngine.Powerups;
 using System.Xml.Serialization;
 
 namespace Plague

@@ -54,7 +54,7 @@ namespace Plague
 
             //Check collisions with enemies.
             //Separated between enemybullets and allybullets.
-            if (a.origin == Ordnance.Origin.enemyOnly || a.origin == Ordnance.Origin.both)
+            if (a.origin == Ordnance.Origin.player || a.origin == Ordnance.Origin.neutral)
             {
                 //Check enemy collisions
                 for (int i = 0; i < EnemiesOnScreen.Count; i++)
@@ -131,7 +131,7 @@ namespace Plague
 
             //Check collisions with ally bullets and other rockets.
             //Separated between enemybullets and allybullets.
-            else if (a.origin == Ordnance.Origin.allyOnly || a.origin == Ordnance.Origin.both)
+            else if (a.origin == Ordnance.Origin.enemy || a.origin == Ordnance.Origin.neutral)
             {
                 for (int i = 0; i < ordnanceList.Count; i++)
                 {
@@ -235,7 +235,7 @@ namespace Plague
 
             //Check collisions with enemies.
             //Separated between enemybullets and allybullets.
-            if (a.origin == Ordnance.Origin.enemyOnly || a.origin == Ordnance.Origin.both)
+            if (a.origin == Ordnance.Origin.player || a.origin == Ordnance.Origin.neutral)
             {
                 //Check enemy collisions
                 for (int i = 0; i < this.EnemiesOnScreen.Count; i++)
@@ -303,7 +303,7 @@ namespace Plague
 
             //Check collisions with enemies.
             //Separated between enemybullets and allybullets.
-            if (a.origin == Ordnance.Origin.enemyOnly || a.origin == Ordnance.Origin.both)
+            if (a.origin == Ordnance.Origin.player || a.origin == Ordnance.Origin.neutral)
             {
                 //Check enemy collisions
                 for (int i = 0; i < EnemiesOnScreen.Count; i++)
@@ -385,7 +385,7 @@ namespace Plague
             double angle = random.NextDouble() * 2 * Math.PI;
             switch (enemy.material)
             {
-                case Enemy.mat.metallic:
+                case Enemy.mat.mechanical:
                     for (int i = 0; i < amount; i++)
                     {
                         particleEmit(enemy.Center.X, enemy.Center.Y, sprGutsMetallic[random.Next(sprGutsMetallic.Length)], Color.White, enemy.rect.Width / 2 + 10, random.Next(35, 60), random.Next(8), -90, 230, 3f, 1f, .35f, false, .15f, false, false);
@@ -445,10 +445,10 @@ namespace Plague
                 {
                     switch (charSelected[i])
                     {
-                        case 0: CreatePlayer(i, Player.character.beta); break;
-                        case 1: CreatePlayer(i, Player.character.glitch); break;
-                        case 2: CreatePlayer(i, Player.character.ram); break;
-                        case 3: CreatePlayer(i, Player.character.reboot); break;
+                        case 0: CreatePlayer(i, Player.character.Beta); break;
+                        case 1: CreatePlayer(i, Player.character.Glitch); break;
+                        case 2: CreatePlayer(i, Player.character.Ram); break;
+                        case 3: CreatePlayer(i, Player.character.Reboot); break;
                     }
                 }
             }
@@ -493,7 +493,7 @@ namespace Plague
             switch (charName)
             {
                 
-                case Player.character.beta:         tempPlayer = new Player(sprPlayerBeta, x, y, charName);
+                case Player.character.Beta:         tempPlayer = new Player(sprPlayerBeta, x, y, charName);
                                                     tempPlayer.torsoAnim = new FrameAnimation(5, 128, 192, 1, 522);
                                                     tempPlayer.blockHeld = new FrameAnimation(1, 128, 64, 0, 645);
                                                     tempPlayer.legsRun = new FrameAnimation(12, 128, 127, 0, 1);
@@ -507,7 +507,7 @@ namespace Plague
                                                         tempPlayer.meleeAnim[i].FramesPerSecond = 18;
                                                     
                                                     break;
-                case Player.character.glitch:       tempPlayer = new Player(sprPlayerGlitch, x, y, charName);
+                case Player.character.Glitch:       tempPlayer = new Player(sprPlayerGlitch, x, y, charName);
                                                     tempPlayer.torsoAnim = new FrameAnimation(5, 128, 192, 1, 518);
                                                     tempPlayer.blockHeld = new FrameAnimation(1, 128, 64, 0, 645);
                                                     tempPlayer.legsRun = new FrameAnimation(12, 128, 127, 0, 1);
@@ -521,7 +521,7 @@ namespace Plague
                                                         tempPlayer.meleeAnim[i].FramesPerSecond = 15;
                     
                                                     break;
-                case Player.character.ram:          tempPlayer = new Player(sprPlayerRam, x, y, charName);
+                case Player.character.Ram:          tempPlayer = new Player(sprPlayerRam, x, y, charName);
                                                     tempPlayer.torsoAnim = new FrameAnimation(5, 192, 192, 1, 513);
                                                     tempPlayer.blockHeld = new FrameAnimation(1, 192, 128, 0, 610);
                                                     tempPlayer.legsRun = new FrameAnimation(9, 192, 127, 0, 1);
@@ -534,7 +534,7 @@ namespace Plague
                                                     for (int i = 0; i < 3; i++)
                                                         tempPlayer.meleeAnim[i].FramesPerSecond = 10;
                                                     break;
-                case Player.character.reboot:       tempPlayer = new Player(sprPlayerReboot, x, y, charName);
+                case Player.character.Reboot:       tempPlayer = new Player(sprPlayerReboot, x, y, charName);
                                                     tempPlayer.torsoAnim = new FrameAnimation(5, 128, 192, 1, 518);
                                                     tempPlayer.blockHeld = new FrameAnimation(1, 128, 127, 0, 641);
                                                     tempPlayer.legsRun = new FrameAnimation(12, 128, 127, 0, 1);

@@ -1,0 +1,7 @@
+namespace Plague
+{
+    public class CharSelectButton
+    {
+        public enum portraits { Beta, Glitch, Ram, Reboot };
+    }
+}

@@ -1,0 +1,7 @@
+namespace Plague
+{
+    public class HUDPortraitState
+    {
+        public enum portrait { Beta, Glitch, Ram, Reboot };
+    }
+}
