@@ -286,7 +286,7 @@ public class MenuJobTests
         Game1 game = NewGame(0, 0, false);
         using (game)
         {
-            GameDriver d = new GameDriver(game, 6000);
+            GameDriver d = new GameDriver(game, 1500);
             Script s = ToLevelSelect(d, true);
             float music = 0;
             bool resumed = false, options = false, left = false;

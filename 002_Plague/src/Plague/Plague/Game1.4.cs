@@ -335,7 +335,7 @@ namespace Plague
                                 playerPaused = -1;
                                 State = GameState.Game;
                                 PlaySound(sndButtonSelect, screenCenter.X, 1f, 0f);
-                                return;
+                                break;
                             }
                             if (updateTimer > 2)
                             {
@@ -939,6 +939,7 @@ namespace Plague
                                         State = GameState.PauseMenu;
                                         btnSelectedIndex = 0;
                                         updateTimer = 0;
+                                        base.Update(gameTime);
                                         return;
                                     }
                                     HUDRects[i].X = (int)((-((HUDbase.Width * 2) + HUDspacing * 1.5f) + i * (HUDbase.Width + HUDspacing)) / camera.zoomScale + camera.Position.X);
