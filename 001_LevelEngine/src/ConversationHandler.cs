@@ -5,14 +5,12 @@ namespace LevelEngine
     public class ConversationHandler
     {
         public string CharacterName;
-        public string Text;
         public string SpritePosition;
         public List<ConversationHandlerAction> Actions = new List<ConversationHandlerAction>();
 
         public ConversationHandler(string characterName, string text, string spritePosition, ConversationHandlerAction[] actions)
         {
             CharacterName = characterName;
-            Text = text;
             SpritePosition = spritePosition;
             Actions.AddRange(actions);
         }

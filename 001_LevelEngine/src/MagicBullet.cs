@@ -22,6 +22,7 @@ namespace LevelEngine
             rectArray = new Rectangle[1];
             rectArray[0] = new Rectangle((int)center.X - 8, (int)center.Y - 8, 16, 16);
             origin = Origin.player;
+            gravity = Vector2.Zero;
             alive = true;
         }
 

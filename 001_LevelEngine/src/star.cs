@@ -29,6 +29,7 @@ namespace LevelEngine
             stuck = false;
             explode = false;
             stuckTimer = 45;
+            gravity = Vector2.Zero;
             alive = true;
         }
 

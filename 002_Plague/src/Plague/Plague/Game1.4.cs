@@ -200,6 +200,10 @@ namespace Plague
                                                 break;
                                         }
                                     }
+                                    if (State != GameState.MainMenu)
+                                    {
+                                        break;
+                                    }
                                     if (btnSelectedIndex > 3)
                                     {
                                         btnSelectedIndex = 0;
@@ -213,11 +217,13 @@ namespace Plague
                                     {
                                         btnSelectedIndex++;
                                         PlaySound(sndButtonMove, screenCenter.X, 1f, 0f);
+                                        break;
                                     }
                                     else if (WasPressed(i, Buttons.DPadUp, Keys.Up) || WasPressed(i, Buttons.LeftThumbstickUp, Keys.Up))
                                     {
                                         btnSelectedIndex--;
                                         PlaySound(sndButtonMove, screenCenter.X, 1f, 0f);
+                                        break;
                                     }
                                 }
                             }
@@ -317,6 +323,7 @@ namespace Plague
                             }
                             if (btnSelectedIndex == 1 && WasPressed(i, Buttons.Start, Keys.Enter))
                             {
+                                playerPaused = i;
                                 State = GameState.HelpPause;
                                 btnSelectedIndex = 0;
                                 PlaySound(sndButtonSelect, screenCenter.X, 1f, 0f);
