@@ -8,9 +8,8 @@ using Xunit;
 
 // Needs a GraphicsDevice for the textures: run under xvfb-run.
 [Collection("Game1")]
-public class BossTests : IDisposable
+public class BossTests : IClassFixture<GameFixture>
 {
-    Game game = new Game();
     Texture2D tex;
     List<Wall> walls = new List<Wall>();
     List<Ordnance> ords = new List<Ordnance>();
@@ -18,16 +17,12 @@ public class BossTests : IDisposable
     GameTime gameTime = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60.0));
     int shotHits, laserHits;
 
-    public BossTests()
+    public BossTests(GameFixture fixture)
     {
-        GraphicsDeviceManager graphics = new GraphicsDeviceManager(game);
-        ((IGraphicsDeviceManager)graphics).CreateDevice();
-        tex = new Texture2D(game.GraphicsDevice, 64, 64);
-    }
-
-    public void Dispose()
-    {
-        game.Dispose();
+        tex = new Texture2D(fixture.Game.GraphicsDevice, 64, 64);
+        Engine.PvP = false;
+        Engine.difficulty = 0;
+        Engine.playerCount = 1;
     }
 
     // Moves enemy ordnance and lets it hit players as Game1 does.

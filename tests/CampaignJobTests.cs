@@ -1,90 +1,18 @@
-using System;
 using System.Collections.Generic;
 using System.Reflection;
 using LevelEngine;
 using Plague;
 using Xunit;
+using static GameDriver;
 
 // Jobs 6, 7, 9 and 12 of issue 10, played on pad 1 (and pad 2 for joining).
 [Collection("Game1")]
 public class CampaignJobTests
 {
-    // SDL buttons of the pad stand-in
-    const int A = 0, B = 1, X = 2, Y = 3, Back = 4, Start = 6, LB = 9, Up = 11, Down = 12, Right = 14;
-
-    // A new game with a save that has every level unlocked (so the intro does not play)
+    // A new game with a save that has every level unlocked but the last (so the intro does not play)
     static Game1 NewGame()
     {
-        Game1 game = GameDriver.NewGame();
-        string folder = System.IO.Path.Combine(Environment.GetEnvironmentVariable("PLAGUE_SAVE_DIR"), "Storage");
-        System.IO.Directory.CreateDirectory(folder);
-        using (System.IO.Stream stream = System.IO.File.Create(System.IO.Path.Combine(folder, "SaveData.sav")))
-        {
-            new System.Xml.Serialization.XmlSerializer(typeof(Game1.SaveGame)).Serialize(stream, new Game1.SaveGame { levelsUnlocked = 13, highScores = new int[16] });
-        }
-        return game;
-    }
-
-    // Releases every button of pad 1, then presses 'button' for 2 frames out of 'period' (menus react to a press edge).
-    static void Pulse(GameDriver d, int frame, int button, int period = 8)
-    {
-        for (int b = 0; b < 15; b++)
-        {
-            d.Pads.SetButton(0, b, false);
-        }
-        d.Pads.SetButton(0, button, frame % period < 2);
-    }
-
-    // Holds only the given buttons of pad 1.
-    static void Hold(GameDriver d, params int[] buttons)
-    {
-        for (int b = 0; b < 15; b++)
-        {
-            d.Pads.SetButton(0, b, Array.IndexOf(buttons, b) >= 0);
-        }
-    }
-
-    // Drives pad 1 from the title screen to 'level' on Normal: Start, Campaign, Beta, the countdown, the level select
-    // (its cursor set to the level) and the difficulty. Returns true once the level has loaded.
-    // Loading ends only at 60 FPS (K4), which this machine does not reach, so the FPS the game measured is raised to 60 while it loads.
-    static bool ToLevel(GameDriver d, int frame, int level)
-    {
-        switch (d.Game1.State)
-        {
-            case Game1.GameState.Splash:
-            case Game1.GameState.MainMenu:
-                Pulse(d, frame, Start);
-                break;
-            case Game1.GameState.CharacterSelect:
-                Pulse(d, frame, d.Get<int[]>("charSelected")[0] == -1 ? A : Start);
-                break;
-            case Game1.GameState.LevelSelect:
-                if (!d.Get<bool>("selectDifficulty"))
-                {
-                    d.Set("btnSelectedIndex", level);
-                }
-                Pulse(d, frame, Start);
-                break;
-            case Game1.GameState.Game:
-                Hold(d);
-                if (d.Get<bool>("Loading"))
-                {
-                    return false;
-                }
-                return true;
-        }
-        return false;
-    }
-
-    static Player P1(GameDriver d)
-    {
-        List<Player> players = d.Get<List<Player>>("players");
-        return players.Count > 0 ? players[0] : null;
-    }
-
-    static List<Wall> Walls()
-    {
-        return (List<Wall>)typeof(Game1).GetField("wallList", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+        return GameDriver.NewGame(new Game1.SaveGame { levelsUnlocked = 12, highScores = new int[16] });
     }
 
     [Fact]
@@ -102,7 +30,7 @@ public class CampaignJobTests
             WallPickup block = null;
             d.Run(frame =>
             {
-                Player p = P1(d);
+                Player p = d.PlayerOn(0);
                 List<ScreenLock> locks = d.Get<List<ScreenLock>>("screenLocks");
                 Boss boss = d.Get<Boss>("levelBoss");
                 int next = phase;
@@ -110,7 +38,7 @@ public class CampaignJobTests
                 switch (phase)
                 {
                     case 0: // to the tutorial
-                        if (ToLevel(d, frame, 0))
+                        if (d.ToLevel(frame, 0, Game1.PvPRules.LMS, 0, 1))
                         {
                             next = 1;
                         }
@@ -119,11 +47,11 @@ public class CampaignJobTests
                         if (Engine.paused)
                         {
                             dialogSeen = true;
-                            Hold(d, Y);
+                            d.Hold(0, Y);
                         }
                         else
                         {
-                            Hold(d, Right);
+                            d.Hold(0, Right);
                             if (dialogSeen && p.position.X > 700)
                             {
                                 next = 2;
@@ -131,32 +59,32 @@ public class CampaignJobTests
                         }
                         break;
                     case 2: // jump, crouch, aim up, fire, melee
-                        if (t < 40) { Pulse(d, t, A, 60); jumped |= p.velocity.Y < 0 && !p.onGround; }
-                        else if (t < 70) { Hold(d, Down); crouched |= p.crouching; }
-                        else if (t < 100) { Hold(d, Up); aimedUp |= p.angle == -90; }
-                        else if (t < 130) { Pulse(d, t, X, 10); fired |= p.statTracker.shotsFired > 0; }
-                        else if (t < 160) { Pulse(d, t, Y, 10); meleed |= p.combo > 0; }
+                        if (t < 40) { d.Pulse(t, A, 60); jumped |= p.velocity.Y < 0 && !p.onGround; }
+                        else if (t < 70) { d.Hold(0, Down); crouched |= p.crouching; }
+                        else if (t < 100) { d.Hold(0, Up); aimedUp |= p.angle == -90; }
+                        else if (t < 130) { d.Pulse(t, X, 10); fired |= p.statTracker.shotsFired > 0; }
+                        else if (t < 160) { d.Pulse(t, Y, 10); meleed |= p.combo > 0; }
                         else next = 3;
                         break;
                     case 3: // walk to the block, lift it (LB) and throw it (LB)
                         if (block == null)
                         {
-                            block = (WallPickup)Walls().Find(w => w is WallPickup);
+                            block = (WallPickup)d.Get<List<Wall>>("wallList").Find(w => w is WallPickup);
                         }
                         if (!lifted && block.rect.Left - p.rect.Right > 8)
                         {
-                            Hold(d, Right);
+                            d.Hold(0, Right);
                             t = 0;
                         }
                         else if (!lifted)
                         {
-                            Pulse(d, t, LB, 20);
+                            d.Pulse(t, LB, 20);
                             lifted = p.pickedUpWall == block;
                             t = 0;
                         }
                         else if (!thrown)
                         {
-                            Pulse(d, t, LB, 20);
+                            d.Pulse(t, LB, 20);
                             thrown = t > 10 && p.pickedUpWall == null && !block.held;
                         }
                         else if (t > 60)
@@ -165,11 +93,11 @@ public class CampaignJobTests
                         }
                         else
                         {
-                            Hold(d);
+                            d.Hold(0);
                         }
                         break;
                     case 4: // jump over the thrown block, walk over the acid (hurt) and the health pickup (healed), on to the first screen lock
-                        Hold(d, Right);
+                        d.Hold(0, Right);
                         d.Pads.SetButton(0, A, p.velocity.X == 0 && t % 10 < 2);
                         hurt |= p.HP < 100;
                         healed |= hurt && p.HP == 100;
@@ -182,7 +110,7 @@ public class CampaignJobTests
                     case 5: // the portals release enemies; fight them facing right until the lock opens
                         List<Enemy> enemies = d.Get<List<Enemy>>("enemyList");
                         enemiesReleased |= enemies.Count > 0;
-                        Pulse(d, t, t % 40 < 20 ? X : Y, 10);
+                        d.Pulse(t, t % 40 < 20 ? X : Y, 10);
                         if (t > 300)
                         {
                             HurryPortals(d, locks[0]); // shortcut if the fight runs long
@@ -203,11 +131,11 @@ public class CampaignJobTests
                         if (Engine.paused)
                         {
                             bossIntro = true;
-                            Hold(d, Y);
+                            d.Hold(0, Y);
                         }
                         else
                         {
-                            Hold(d, Right);
+                            d.Hold(0, Right);
                         }
                         if (bossIntro && !Engine.paused && boss.active)
                         {
@@ -216,7 +144,7 @@ public class CampaignJobTests
                         }
                         break;
                     case 7: // walk at the boss firing down-right until it is hurt, then finish it by its own Damage
-                        Hold(d, Right, Down);
+                        d.Hold(0, Right, Down);
                         d.Pads.SetButton(0, X, t % 10 < 2);
                         bossHurt |= (float)typeof(Boss).GetField("HP", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(boss) < (float)typeof(Boss).GetField("maxHP", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(boss);
                         if (t == 400 || (bossHurt && boss.alive && t > 2))
@@ -230,7 +158,7 @@ public class CampaignJobTests
                         }
                         break;
                     case 8: // the outro dialog, then walk right to the exit
-                        Hold(d, Engine.paused ? Y : Right);
+                        d.Hold(0, Engine.paused ? Y : Right);
                         if (d.Get<bool>("statScreen"))
                         {
                             statSeen = true;
@@ -238,14 +166,14 @@ public class CampaignJobTests
                         }
                         break;
                     case 9: // Start on the stat screen: on to the next level
-                        Pulse(d, t, Start, 20);
+                        d.Pulse(t, Start, 20);
                         if (Engine.CurrentLevel == 1)
                         {
                             next = 10;
                         }
                         break;
                     case 10:
-                        nextLevelPlayed = ToLevel(d, frame, 1) && P1(d) != null;
+                        nextLevelPlayed = d.ToLevel(frame, 0, Game1.PvPRules.LMS, 1, 1) && d.PlayerOn(0) != null;
                         return nextLevelPlayed;
                 }
                 if (next != phase)
@@ -268,10 +196,10 @@ public class CampaignJobTests
     }
 
     // Setup shortcut for the jobs below (job 6 plays the menus): P1 as Beta, Normal, straight into 'level' as LevelSelect's
-    // ActivateGame does. Returns true once the level has loaded (K4 as in ToLevel).
+    // ActivateGame does. Returns true once the level has loaded.
     static bool AtLevel(GameDriver d, int level)
     {
-        Hold(d);
+        d.Hold(0);
         if (d.Game1.State != Game1.GameState.Game)
         {
             if (d.Frame == 5)
@@ -281,8 +209,8 @@ public class CampaignJobTests
                 Engine.CurrentLevel = level;
                 d.Get<bool[]>("controllerActivated")[0] = true;
                 d.Get<int[]>("charSelected")[0] = 0;
-                typeof(Game1).GetMethod("UpdateWeaponStats").Invoke(d.Game1, null);
-                typeof(Game1).GetMethod("ActivateGame", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(d.Game1, null);
+                Call(d.Game1, "UpdateWeaponStats");
+                Call(d.Game1, "ActivateGame");
             }
             return false;
         }
@@ -297,7 +225,7 @@ public class CampaignJobTests
     static bool PastOpeningDialog(GameDriver d)
     {
         DialogScene scene = d.Get<List<DialogScene>>("dialogScenes")[0];
-        Hold(d, scene.sceneRunning ? Y : Right);
+        d.Hold(0, scene.sceneRunning ? Y : Right);
         return scene.sceneFinished && !Engine.paused;
     }
 
@@ -333,7 +261,7 @@ public class CampaignJobTests
                 d.Pads.SetButton(1, Right, frame - start >= 60);
                 if (frame - start == 60)
                 {
-                    p1X = P1(d).position.X;
+                    p1X = d.PlayerOn(0).position.X;
                 }
                 if (frame - start > 100)
                 {
@@ -482,7 +410,7 @@ public class CampaignJobTests
     // Damage, the dialogs skipped with Y, then the player put on the exit. Returns true on the stat screen.
     static bool ThroughBoss(GameDriver d, int t)
     {
-        Player p = P1(d);
+        Player p = d.PlayerOn(0);
         Boss boss = d.Get<Boss>("levelBoss");
         if (t == 1 && boss != null)
         {
@@ -498,25 +426,25 @@ public class CampaignJobTests
         bool warped = t < 10 || (t >= 200 && t < 210);
         if (Engine.paused)
         {
-            Hold(d, Y);
+            d.Hold(0, Y);
         }
         else if (warped)
         {
-            Hold(d);
+            d.Hold(0);
         }
         else
         {
-            Hold(d, Right);
+            d.Hold(0, Right);
         }
         if (boss != null && boss.active && boss.alive && !Engine.paused)
         {
             boss.Damage(1000000f, p);
         }
-        Wall exit = Walls().Find(w => w is ExitLevel);
+        Wall exit = d.Get<List<Wall>>("wallList").Find(w => w is ExitLevel);
         if (exit != null && (boss == null || !boss.alive) && !Engine.paused)
         {
             Warp(d, p, new Microsoft.Xna.Framework.Vector2(exit.rect.Center.X - p.rect.Width / 2, exit.rect.Bottom - p.rect.Height - 2));
-            Hold(d);
+            d.Hold(0);
         }
         return d.Get<bool>("statScreen");
     }
@@ -528,16 +456,17 @@ public class CampaignJobTests
         using (game)
         {
             GameDriver d = new GameDriver(game, 4000);
-            int phase = 0, t = 0;
+            int phase = 0, t = 0, unlockedBefore = -1;
             bool ending = false;
             d.Run(frame =>
             {
                 t++;
                 switch (phase)
                 {
-                    case 0:
-                        if (AtLevel(d, 12))
+                    case 0: // the save's 12 beaten levels make the last one playable
+                        if (d.ToLevel(frame, 0, Game1.PvPRules.LMS, 12, 1))
                         {
+                            unlockedBefore = Engine.levelsUnlocked;
                             phase = 1;
                             t = 0;
                         }
@@ -551,7 +480,7 @@ public class CampaignJobTests
                         break;
                     case 2: // Start on the stat screen, then A every 40 frames through the ending
                         ending |= d.Get<Cinematic>("currentCinematic") != null;
-                        Pulse(d, t, ending ? A : Start, ending ? 40 : 20);
+                        d.Pulse(t, ending ? A : Start, ending ? 40 : 20);
                         return game.State == Game1.GameState.MainMenu;
                 }
                 return false;
@@ -560,6 +489,7 @@ public class CampaignJobTests
             Assert.True(ending);
             Assert.Equal(Game1.GameState.MainMenu, game.State);
             Assert.Null(d.Get<Cinematic>("currentCinematic"));
+            Assert.Equal(12, unlockedBefore);
             Assert.Equal(13, Engine.levelsUnlocked);
         }
     }

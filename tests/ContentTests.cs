@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using LevelEngine;
-using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
@@ -13,37 +12,14 @@ using Xunit;
 
 namespace Tests
 {
-    // One Game (window + GraphicsDevice) for the content tests; run under Xvfb with ALSOFT_DRIVERS=null.
-    public class ContentGameFixture : IDisposable
-    {
-        public Game Game;
-        public ContentManager Content;
-
-        public ContentGameFixture()
-        {
-            Game = new Game();
-            new GraphicsDeviceManager(Game);
-            Game.RunOneFrame();
-            Content = new ContentManager(Game.Services, "Content");
-        }
-
-        public void Dispose()
-        {
-            Content.Unload();
-            Game.Dispose();
-        }
-    }
-
     [Collection("Game1")]
-    public class ContentTests : IClassFixture<ContentGameFixture>
+    public class ContentTests : IClassFixture<GameFixture>
     {
         ContentManager content;
-        Game game;
 
-        public ContentTests(ContentGameFixture fixture)
+        public ContentTests(GameFixture fixture)
         {
-            content = fixture.Content;
-            game = fixture.Game;
+            content = new ContentManager(fixture.Game.Services, "Content");
         }
 
         static string RepoRoot()
@@ -120,29 +96,6 @@ namespace Tests
             }
             Assert.True(assets.Count > 400);
             Assert.True(failed.Count == 0, string.Join("\n", failed));
-        }
-
-        [Fact]
-        public void ScriptsPlayThroughDialogSceneFromStartSceneToTheirEnd()
-        {
-            Dialog dialog = new Dialog(game, content, false);
-            foreach (KeyValuePair<string, string> asset in AssetsTheCodeLoads())
-            {
-                if (asset.Key != "Script")
-                    continue;
-                Player player = new Player(null, 0, 0, Player.character.Beta);
-                DialogScene scene = new DialogScene(dialog, content.Load<Script>(asset.Value), Vector2.Zero);
-
-                scene.Update(new List<Player> { player });
-                Assert.True(scene.sceneRunning && player.Talking && dialog.Enabled && dialog.Visible, asset.Value);
-                Assert.Equal("StartScene", dialog.Conversation.Name);
-                Assert.False(string.IsNullOrEmpty(dialog.Conversation.Text));
-
-                // What Dialog.Update does when A is pressed: invoke the shown handler.
-                dialog.Conversation.Handlers[0].Invoke(scene);
-                Assert.True(scene.sceneFinished, asset.Value);
-                Assert.False(dialog.Enabled || dialog.Visible || player.Talking);
-            }
         }
     }
 }

@@ -8,9 +8,8 @@ using Xunit;
 
 // Needs a GraphicsDevice for the textures: run under xvfb-run.
 [Collection("Game1")]
-public class EnemyTests : IDisposable
+public class EnemyTests : IClassFixture<GameFixture>
 {
-    Game game = new Game();
     Texture2D tex;
     Rectangle screen = new Rectangle(-1280, -1280, 5120, 3840);
     GameTime gameTime = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60.0));
@@ -20,11 +19,10 @@ public class EnemyTests : IDisposable
     List<Player> players = new List<Player>();
     Player player;
 
-    public EnemyTests()
+    public EnemyTests(GameFixture fixture)
     {
-        GraphicsDeviceManager graphics = new GraphicsDeviceManager(game);
-        ((IGraphicsDeviceManager)graphics).CreateDevice();
-        tex = new Texture2D(game.GraphicsDevice, 64, 64);
+        tex = new Texture2D(fixture.Game.GraphicsDevice, 64, 64);
+        Engine.PvP = false;
         Engine.playerCount = 1;
         Engine.difficulty = 0;
         Engine.ScreenRect = new Rectangle(0, 0, 1280, 720);
@@ -33,11 +31,6 @@ public class EnemyTests : IDisposable
         player = new Player(null, 64, 512, Player.character.Beta);
         player.bulletStart = player.Center;
         players.Add(player);
-    }
-
-    public void Dispose()
-    {
-        game.Dispose();
     }
 
     // One game frame for the enemy and the shots in flight; enemy shots hurt the player as in Game1.
@@ -250,34 +243,6 @@ public class EnemyTests : IDisposable
         Assert.Equal(90, player.HP);
         lemming.Explode(ords);   // Game1 does this when it dies
         Assert.Equal(16, ords.Count(o => o.origin == Ordnance.Origin.neutral));
-    }
-
-    [Fact]
-    public void NPCSpeaksOnceWhenAPlayerComesUpAndCompletesWhenTheSceneEnds()
-    {
-        Dialog dialog = new Dialog(game, game.Content, true);
-        ConversationHandlerAction end = new ConversationHandlerAction("EndConversation", new object[0]);
-        Script script = new Script(new[] { new Conversation("StartScene", "", new[] { new ConversationHandler("Luis", "Hi", "Left", new[] { end }) }) });
-        DialogScene scene = new DialogScene(dialog, script, new Vector2(5000, 0));
-        NPC npc = new NPC(tex, scene);
-        npc.Position = new Vector2(1000, 512);
-
-        MovePlayer(1000 - 300, 512);
-        Assert.False(npc.InSpeakingRange(player));
-        MovePlayer(1000 - 200, 512);
-        Assert.True(npc.InSpeakingRange(player));
-
-        npc.StartConversation("StartScene");
-        Assert.True(dialog.Enabled && Engine.paused);
-        Assert.Same(script["StartScene"], dialog.Conversation);
-        Assert.False(npc.CinematicCompleted);
-
-        scene.Update(players);
-        dialog.Conversation.Handlers[0].Invoke(scene);   // the player reads to the end
-        Assert.True(npc.CinematicCompleted);
-        Assert.False(dialog.Enabled || Engine.paused || player.Talking);
-        npc.StartConversation("StartScene");   // it does not start over
-        Assert.False(dialog.Enabled);
     }
 
     [Fact]

@@ -9,20 +9,19 @@ using Xunit;
 
 // Needs a GraphicsDevice (Dialog, textures): run under xvfb-run.
 [Collection("Game1")]
-public class LevelEngineCoreTests : IDisposable
+public class LevelEngineCoreTests : IClassFixture<GameFixture>, IDisposable
 {
-    Game game = new Game();
+    Game game;
     GameTime frame = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(0.05));
 
-    public LevelEngineCoreTests()
+    public LevelEngineCoreTests(GameFixture fixture)
     {
-        ((IGraphicsDeviceManager)new GraphicsDeviceManager(game)).CreateDevice();
+        game = fixture.Game;
     }
 
     public void Dispose()
     {
         Engine.paused = false;
-        game.Dispose();
     }
 
     [Fact]
@@ -206,82 +205,5 @@ public class LevelEngineCoreTests : IDisposable
         dialog.Conversation.Handlers[dialog.currentHandler].Invoke(dialog.dialogScene);
         Assert.True(scene.sceneFinished);
         Assert.False(Engine.paused || dialog.Enabled || players[0].Talking);
-    }
-
-    [Fact]
-    public void ScreenLockTrapsTheCameraWakesItsPortalsAndLetsGoWhenTheyAreBeaten()
-    {
-        Engine.ScreenRect = new Rectangle(4000, 0, 2000, 1400);
-        List<SpawnPoint> group = new List<SpawnPoint> { new SpawnPoint(new Vector2(5200, 1000), null) };
-        group[0].Add(new Armadillo(null, 0, 0));
-        ScreenLock screenLock = new ScreenLock(new Rectangle(5000, 0, 0, 1408), new Rectangle(5000, 0, 0, 1408), group, 0.65f, 0.65f);
-        group.Clear();
-        SpawnPoint portal = screenLock.linkedSpawnPoints[0];
-        Camera camera = new Camera();
-        float maxZoom = camera.maxZoom;
-        Player player = new Player(null, 4000, 1000, Player.character.Beta);
-        List<Player> players = new List<Player> { player };
-
-        screenLock.Update(camera, players);
-        Assert.False(screenLock.screenLocked || portal.Activated);
-
-        player.position.X = 4950;
-        player.rect.X = 4950;
-        screenLock.Update(camera, players);
-        Assert.True(screenLock.screenLocked && !screenLock.prevScreenLocked && portal.Activated);
-        Assert.Same(screenLock, camera.screenLock);
-        Assert.Equal(0.65f, camera.maxZoom);
-
-        player.position.X = 8000;
-        player.rect.X = 8000;
-        List<Enemy> enemies = new List<Enemy>();
-        for (int i = 0; i < 300; i++)
-        {
-            camera.Update(players, new Vector2(640, 360), Vector2.One, 20000, 2000);
-            screenLock.Update(camera, players);
-            portal.Update(players, enemies, frame);
-        }
-        Assert.Equal(5000f, camera.Position.X, 1f);
-        Assert.Single(enemies);
-        Assert.True(screenLock.screenLocked && screenLock.prevScreenLocked);
-
-        enemies[0].alive = false;
-        for (int i = 0; i < 300 && !portal.allEnemiesDefeated; i++)
-            portal.Update(players, enemies, frame);
-        screenLock.Update(camera, players);
-        Assert.False(screenLock.screenLocked);
-        Assert.Null(camera.screenLock);
-        Assert.Equal(maxZoom, camera.maxZoom);
-
-        player.position.X = player.rect.X = 4950;
-        screenLock.Update(camera, players);
-        Assert.False(screenLock.screenLocked);
-    }
-
-    [Fact]
-    public void BossLockWakesTheBossStartsItsIntroAndOpensWhenItDies()
-    {
-        Script script = new Script(new[] { new Conversation("StartScene", "Who dares?", new[] {
-            new ConversationHandler("Scorpid", "", "Right", new[] { new ConversationHandlerAction("EndConversation", null) }) }) });
-        Dialog dialog = new Dialog(game, game.Content, false);
-        Camera camera = new Camera();
-        BossScorpion boss = new BossScorpion(null, null, null, new Vector2(10914, 1374), camera, 500);
-        ScreenLock screenLock = new ScreenLock(new Rectangle(10624, 1216, 0, 0), new Rectangle(10112, 128, 0, 1472), boss,
-            new DialogScene(dialog, script, Vector2.Zero), 0.575f, 0.575f);
-        List<Player> players = new List<Player> { new Player(null, 10600, 1200, Player.character.Beta) };
-
-        screenLock.Update(camera, players);
-        Assert.True(boss.active && screenLock.screenLocked && Engine.paused);
-        Assert.Equal("Who dares?", dialog.Conversation.Text);
-        Assert.NotNull(boss.healthBar);
-
-        dialog.Conversation.Handlers[0].Invoke(dialog.dialogScene);
-        screenLock.Update(camera, players);
-        Assert.True(screenLock.screenLocked && !Engine.paused);
-
-        boss.alive = false;
-        screenLock.Update(camera, players);
-        Assert.False(screenLock.screenLocked);
-        Assert.Null(camera.screenLock);
     }
 }

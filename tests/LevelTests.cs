@@ -1,55 +1,19 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using LevelEngine;
 using Microsoft.Xna.Framework;
 using Plague;
 using Xunit;
-
-// One Game1 (window + GraphicsDevice) for every level; run under Xvfb with ALSOFT_DRIVERS=null.
-public class LevelGameFixture : IDisposable
-{
-    public Game1 Game;
-
-    public LevelGameFixture()
-    {
-        Environment.SetEnvironmentVariable("PLAGUE_SAVE_DIR", Directory.CreateTempSubdirectory().FullName);
-        Game = new Game1();
-        Game.RunOneFrame();
-    }
-
-    public void Dispose()
-    {
-        Game.Dispose();
-    }
-}
+using static GameDriver;
 
 [Collection("Game1")]
-public class LevelTests : IClassFixture<LevelGameFixture>
+public class LevelTests : IClassFixture<GameFixture>
 {
-    const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
     Game1 game;
 
-    public LevelTests(LevelGameFixture fixture)
+    public LevelTests(GameFixture fixture)
     {
         game = fixture.Game;
-    }
-
-    T Get<T>(string name)
-    {
-        return (T)typeof(Game1).GetField(name, Flags).GetValue(game);
-    }
-
-    void Set(string name, object value)
-    {
-        typeof(Game1).GetField(name, Flags).SetValue(game, value);
-    }
-
-    void Call(string name)
-    {
-        typeof(Game1).GetMethod(name, Flags).Invoke(game, null);
     }
 
     // level, PvP, spawn points, screen locks (boss lock included), has boss, exit placed at once (-7)
@@ -76,37 +40,37 @@ public class LevelTests : IClassFixture<LevelGameFixture>
         game.State = Game1.GameState.Game;
         Engine.PvP = pvp;
         Engine.CurrentLevel = level;
-        Get<bool[]>("controllerActivated")[0] = true;
-        Get<bool[]>("controllerActivated")[1] = pvp;
-        Get<int[]>("charSelected")[0] = 0;
-        Get<int[]>("charSelected")[1] = pvp ? 1 : -1;
+        Get<bool[]>(game, "controllerActivated")[0] = true;
+        Get<bool[]>(game, "controllerActivated")[1] = pvp;
+        Get<int[]>(game, "charSelected")[0] = 0;
+        Get<int[]>(game, "charSelected")[1] = pvp ? 1 : -1;
         // not reset by UnloadContent, so clear them to see this level's own markers
-        Set("playerStart", Vector2.Zero);
-        Set("levelExitPos", Vector2.Zero);
-        Set("respawnPoints", new RespawnPoint[4]);
+        Set(game, "playerStart", Vector2.Zero);
+        Set(game, "levelExitPos", Vector2.Zero);
+        Set(game, "respawnPoints", new RespawnPoint[4]);
 
-        Call("UnloadContent");
-        Call("LoadContent");
-        Call("LoadLevel");
+        Call(game, "UnloadContent");
+        Call(game, "LoadContent");
+        Call(game, "LoadLevel");
 
-        List<Player> players = Get<List<Player>>("players");
+        List<Player> players = Get<List<Player>>(game, "players");
         Assert.Equal(pvp ? 2 : 1, players.Count);
         Assert.True(players.All(p => p.position.Y > 0), "players start on the level");
         if (pvp)
         {
-            Assert.All(Get<RespawnPoint[]>("respawnPoints"), rp => Assert.NotNull(rp));
+            Assert.All(Get<RespawnPoint[]>(game, "respawnPoints"), rp => Assert.NotNull(rp));
             return;
         }
 
-        Vector2 start = Get<Vector2>("playerStart");
+        Vector2 start = Get<Vector2>(game, "playerStart");
         Assert.NotEqual(Vector2.Zero, start);
         Assert.Equal(start, players[0].position);
 
-        List<SpawnPoint> spawnPoints = Get<List<SpawnPoint>>("spawnPoints");
+        List<SpawnPoint> spawnPoints = Get<List<SpawnPoint>>(game, "spawnPoints");
         Assert.Equal(spawnCount, spawnPoints.Count);
         Assert.All(spawnPoints, sp => Assert.NotEqual(Vector2.Zero, sp.position));
 
-        List<ScreenLock> screenLocks = Get<List<ScreenLock>>("screenLocks");
+        List<ScreenLock> screenLocks = Get<List<ScreenLock>>(game, "screenLocks");
         Assert.Equal(lockCount, screenLocks.Count);
         Assert.All(screenLocks, sl => Assert.True(sl.trigger.X > start.X, "screen lock marker placed ahead of the start"));
         if (level != 9)
@@ -115,9 +79,9 @@ public class LevelTests : IClassFixture<LevelGameFixture>
             Assert.Equal(screenLocks.Select(sl => sl.trigger.X).OrderBy(x => x), screenLocks.Select(sl => sl.trigger.X));
         }
 
-        Assert.Equal(hasBoss, Get<Boss>("levelBoss") != null);
-        Vector2 exit = Get<Vector2>("levelExitPos") * 64;
+        Assert.Equal(hasBoss, Get<Boss>(game, "levelBoss") != null);
+        Vector2 exit = Get<Vector2>(game, "levelExitPos") * 64;
         Assert.True(exit.X > start.X, "exit marker placed ahead of the start");
-        Assert.Equal(exitAtOnce, Get<List<Wall>>("wallList").OfType<ExitLevel>().Any());
+        Assert.Equal(exitAtOnce, Get<List<Wall>>(game, "wallList").OfType<ExitLevel>().Any());
     }
 }

@@ -1,87 +1,26 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using LevelEngine;
+using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using Plague;
 using Xunit;
+using static GameDriver;
 
 // Issue 10 jobs 2-5 and 8: the menus, driven through the virtual pads of the real Game1.
 [Collection("Game1")]
 public class MenuJobTests
 {
-    const int A = 0, B = 1, Start = 6, LB = 9, Up = 11, Down = 12, Left = 13, Right = 14;
-
-    // Runs the steps one after another; a step gets the frames since it began and returns true when it is done.
-    class Script
+    // A fresh game with a save (so the title leads straight to the main menu, without the intro), on the main menu.
+    static GameDriver ToMainMenu(Game1.SaveGame save, int maxFrames)
     {
-        public GameDriver D;
-        public List<Func<int, bool>> Steps = new List<Func<int, bool>>();
-        public int Index, Begin;
-
-        public Script(GameDriver d)
-        {
-            D = d;
-        }
-
-        public bool Step(int frame)
-        {
-            if (Index < Steps.Count && Steps[Index](frame - Begin))
-            {
-                Index++;
-                Begin = frame + 1;
-            }
-            return Index == Steps.Count;
-        }
-
-        // Taps the button (2 frames down, 6 up) until 'until' holds; once if there is no 'until'.
-        public Script Press(int button, Func<bool> until = null, int pad = 0)
-        {
-            Steps.Add(t =>
-            {
-                D.Pads.SetButton(pad, button, t % 8 < 2);
-                return t % 8 == 7 && (until == null || until());
-            });
-            return this;
-        }
-
-        public Script Hold(int button, int frames, int pad = 0)
-        {
-            Steps.Add(t =>
-            {
-                D.Pads.SetButton(pad, button, t < frames);
-                return t == frames + 2;
-            });
-            return this;
-        }
-
-        public Script Wait(Func<bool> until)
-        {
-            Steps.Add(t => until());
-            return this;
-        }
-
-        public Script Do(Action action)
-        {
-            Steps.Add(t =>
-            {
-                action();
-                return true;
-            });
-            return this;
-        }
+        GameDriver d = new GameDriver(NewGame(save), maxFrames);
+        return d.Wait(t => d.ToLevel(t, 0, Game1.PvPRules.LMS, 0, 1, Game1.GameState.MainMenu));
     }
 
-    // A fresh game whose save folder holds a save (so the title leads straight to the main menu, without the intro).
-    static Game1 NewGame(int levelsUnlocked, int highScore2, bool potpourri)
+    static Game1.SaveGame Save(int levelsUnlocked, bool potpourri = false)
     {
-        Game1 game = GameDriver.NewGame();
-        string folder = Path.Combine(Environment.GetEnvironmentVariable("PLAGUE_SAVE_DIR"), "Storage");
-        Directory.CreateDirectory(folder);
-        File.WriteAllText(Path.Combine(folder, "SaveData.sav"), "<?xml version=\"1.0\"?><SaveGame><levelsUnlocked>" + levelsUnlocked
-            + "</levelsUnlocked><highScores><int>0</int><int>0</int><int>" + highScore2 + "</int>" + string.Concat(System.Linq.Enumerable.Repeat("<int>0</int>", 13))
-            + "</highScores><Potpourri>" + (potpourri ? "true" : "false") + "</Potpourri></SaveGame>");
-        return game;
+        return new Game1.SaveGame { levelsUnlocked = levelsUnlocked, highScores = new int[16], Potpourri = potpourri };
     }
 
     static bool MainMenuReady(GameDriver d)
@@ -89,29 +28,28 @@ public class MenuJobTests
         return d.Game1.State == Game1.GameState.MainMenu && d.Get<int>("transitionTimer") == -30;
     }
 
-    // Start on the title screen, then wait for the main menu to take input.
-    static Script ToMainMenu(GameDriver d)
-    {
-        Script s = new Script(d);
-        return s.Press(Start, () => d.Game1.State == Game1.GameState.MainMenu).Wait(() => MainMenuReady(d));
-    }
-
     [Fact]
     public void MainMenuReachesDeathmatchOptionsCampaignAndExit()
     {
-        Game1 game = NewGame(0, 0, false);
+        GameDriver d = ToMainMenu(Save(0), 3000);
+        Game1 game = d.Game1;
         using (game)
         {
-            GameDriver d = new GameDriver(game, 3000);
-            Script s = ToMainMenu(d);
-            bool rulesShown = false, rulesCancelled = false, optionsShown = false, campaign = false, backFromCharSelect = false;
-            s.Press(Down, () => d.Get<int>("btnSelectedIndex") == 1)
+            bool keyMovesOne = false, keyOptionsAndBack = false, rulesShown = false, rulesCancelled = false, optionsShown = false, campaign = false, backFromCharSelect = false;
+            // The keyboard answers for every player: one press moves one item, Enter on Options opens only Options
+            d.PressKey(Keys.Down)
+                .Do(() => keyMovesOne = d.Get<int>("btnSelectedIndex") == 1)
+                .PressKey(Keys.Down)
+                .PressKey(Keys.Enter, () => game.State == Game1.GameState.Help)
+                .PressKey(Keys.B, () => game.State == Game1.GameState.MainMenu)
+                .Do(() => keyOptionsAndBack = d.Get<int>("btnSelectedIndex") == 2 && MainMenuReady(d))
+                .Press(Down, () => d.Get<int>("btnSelectedIndex") == 1)
                 .Press(Start, () => d.Get<bool>("SelectPvPRules"))
                 .Do(() => rulesShown = Engine.PvP)
-                .Wait(() => d.Get<int>("transitionTimer") == 15)
+                .Wait(t => d.Get<int>("transitionTimer") == 15)
                 .Press(B, () => !d.Get<bool>("SelectPvPRules"))
                 .Do(() => rulesCancelled = game.State == Game1.GameState.MainMenu)
-                .Wait(() => MainMenuReady(d))
+                .Wait(t => MainMenuReady(d))
                 .Press(Down, () => d.Get<int>("btnSelectedIndex") == 2)
                 .Press(Start, () => game.State == Game1.GameState.Help)
                 .Do(() => optionsShown = true)
@@ -123,14 +61,15 @@ public class MenuJobTests
                 // B with no character chosen closes the door; with no controller left, back to the main menu
                 .Press(B, () => game.State == Game1.GameState.MainMenu)
                 .Do(() => backFromCharSelect = true)
-                .Wait(() => MainMenuReady(d))
+                .Wait(t => MainMenuReady(d))
                 .Press(Up, () => d.Get<int>("btnSelectedIndex") == 3)
                 .Press(Start);
-            d.Run(s.Step);
+            d.Run();
 
+            Assert.True(keyMovesOne && keyOptionsAndBack, "keyboard");
             Assert.True(rulesShown && rulesCancelled && optionsShown && campaign && backFromCharSelect);
             // Exit ended the game while its button was pressed, before the frame limit
-            Assert.Equal(s.Steps.Count - 1, s.Index);
+            Assert.Equal(d.Steps.Count - 1, d.Index);
             Assert.True(d.Frame < 3000);
         }
     }
@@ -138,24 +77,23 @@ public class MenuJobTests
     [Fact]
     public void OptionsSetVolumesDeleteSaveShowControlsAndCreditsAndGoBack()
     {
-        Game1 game = NewGame(5, 0, true);
+        GameDriver d = ToMainMenu(Save(5, true), 3000);
+        Game1 game = d.Game1;
         using (game)
         {
-            GameDriver d = new GameDriver(game, 3000);
-            Script s = ToMainMenu(d);
             string save = Path.Combine(Environment.GetEnvironmentVariable("PLAGUE_SAVE_DIR"), "Storage", "SaveData.sav");
             float music = 0, sound = 0;
             bool loaded = false, confirmAsked = false, deleted = false, controls = false, credits = false;
-            s.Do(() => loaded = Engine.levelsUnlocked == 5)
+            d.Do(() => loaded = Engine.levelsUnlocked == 5)
                 .Press(Down)
                 .Press(Down, () => d.Get<int>("btnSelectedIndex") == 2)
                 .Press(Start, () => game.State == Game1.GameState.Help)
                 .Do(() => music = d.Get<float>("bgmVolume"))
-                .Hold(Left, 20)
+                .HoldFor(Left, 20)
                 .Do(() => music -= d.Get<float>("bgmVolume"))
                 .Press(Down, () => d.Get<int>("btnSelectedIndex") == 1)
                 .Do(() => sound = d.Get<float>("sndEfcVolume"))
-                .Hold(Left, 20)
+                .HoldFor(Left, 20)
                 .Do(() => sound -= d.Get<float>("sndEfcVolume"))
                 .Press(Down, () => d.Get<int>("btnSelectedIndex") == 2)
                 .Press(Start, () => d.Get<bool>("confirmDelete"))
@@ -173,7 +111,7 @@ public class MenuJobTests
                 .Press(B, () => !d.Get<bool>("creditsShow"))
                 .Press(Down, () => d.Get<int>("btnSelectedIndex") == 5)
                 .Press(Start, () => game.State == Game1.GameState.MainMenu);
-            d.Run(s.Step);
+            d.Run();
 
             Assert.True(loaded && confirmAsked && deleted && controls && credits);
             Assert.InRange(music, 0.15f, 0.25f);
@@ -187,16 +125,15 @@ public class MenuJobTests
     [Fact]
     public void CharacterSelectJoinsFourPadsSkipsTakenCharactersCountsDownAndGivesPotpourri()
     {
-        Game1 game = NewGame(0, 0, true);
+        GameDriver d = ToMainMenu(Save(0, true), 4000);
+        Game1 game = d.Game1;
         using (game)
         {
-            GameDriver d = new GameDriver(game, 4000);
-            Script s = ToMainMenu(d);
             int[] chosen = d.Get<int[]>("charSelected"), highlighted = d.Get<int[]>("buttonHighlighted");
             bool[] activated = d.Get<bool[]>("controllerActivated");
             int skippedBeta = -1, allTaken = -1, timerBefore = 0, timerAfter = 0;
-            s.Press(Start, () => game.State == Game1.GameState.CharacterSelect)
-                .Wait(() => d.Get<int>("transitionTimer") == -30)
+            d.Press(Start, () => game.State == Game1.GameState.CharacterSelect)
+                .Wait(t => d.Get<int>("transitionTimer") == -30)
                 // P1 takes Beta holding LB: Potpourri
                 .Do(() => d.Pads.SetButton(0, LB, true))
                 .Press(A, () => chosen[0] == 0)
@@ -218,8 +155,8 @@ public class MenuJobTests
                 .Do(() => timerBefore = d.Get<int>("charSelectConfirmTimer"))
                 .Press(Start)
                 .Do(() => timerAfter = d.Get<int>("charSelectConfirmTimer"))
-                .Wait(() => game.State == Game1.GameState.LevelSelect);
-            d.Run(s.Step);
+                .Wait(t => game.State == Game1.GameState.LevelSelect);
+            d.Run();
 
             Assert.Equal(Game1.GameState.LevelSelect, game.State);
             Assert.Equal(new[] { 0, 3, 1, 2 }, chosen);
@@ -231,44 +168,32 @@ public class MenuJobTests
         }
     }
 
-    // From the title to the level select: Campaign, P1 on Beta (and P2 on the next free character), the countdown skipped.
-    static Script ToLevelSelect(GameDriver d, bool twoPlayers)
-    {
-        Script s = ToMainMenu(d);
-        s.Press(Start, () => d.Game1.State == Game1.GameState.CharacterSelect)
-            .Wait(() => d.Get<int>("transitionTimer") == -30)
-            .Press(A, () => d.Get<int[]>("charSelected")[0] == 0);
-        if (twoPlayers)
-        {
-            s.Press(A, () => d.Get<bool[]>("controllerActivated")[1], 1).Press(A, () => d.Get<int[]>("charSelected")[1] == 1, 1);
-        }
-        return s.Press(Start, () => d.Game1.State == Game1.GameState.LevelSelect).Wait(() => d.Get<int>("transitionTimer") == -30);
-    }
-
     [Fact]
     public void LevelSelectShowsUnlockedLevelsWithHighScoresAndDifficultiesEasyToEpic()
     {
-        Game1 game = NewGame(3, 1234, false);
+        Game1.SaveGame save = Save(3);
+        save.highScores[2] = 1234;
+        GameDriver d = new GameDriver(NewGame(save), 3000);
+        Game1 game = d.Game1;
         using (game)
         {
-            GameDriver d = new GameDriver(game, 3000);
-            Script s = ToLevelSelect(d, false);
             int last = -1, easy = 9, epic = -9, highScore = 0;
-            s.Hold(Right, 150)
-                .Wait(() => d.Get<Microsoft.Xna.Framework.Vector2>("btnLvlsOffset").X == 0)
+            d.Wait(t => d.ToLevel(t, 0, Game1.PvPRules.LMS, 0, 1, Game1.GameState.LevelSelect))
+                .HoldFor(Right, 150)
+                .Wait(t => d.Get<Microsoft.Xna.Framework.Vector2>("btnLvlsOffset").X == 0)
                 .Do(() => last = d.Get<int>("btnSelectedIndex"))
-                .Hold(Left, 2)
-                .Wait(() => d.Get<Microsoft.Xna.Framework.Vector2>("btnLvlsOffset").X == 0)
+                .HoldFor(Left, 2)
+                .Wait(t => d.Get<Microsoft.Xna.Framework.Vector2>("btnLvlsOffset").X == 0)
                 .Do(() => highScore = Engine.highScores[d.Get<int>("btnSelectedIndex")])
                 .Press(Start, () => d.Get<bool>("selectDifficulty"))
-                .Wait(() => d.Get<int>("transitionTimer") == 15)
+                .Wait(t => d.Get<int>("transitionTimer") == 15)
                 .Press(Up).Press(Up).Press(Up).Press(Up)
                 .Do(() => easy = Engine.difficulty)
                 .Press(Down).Press(Down).Press(Down).Press(Down)
                 .Do(() => epic = Engine.difficulty)
                 .Press(Up)
                 .Press(Start, () => d.Game1.State == Game1.GameState.Game);
-            d.Run(s.Step);
+            d.Run();
 
             Assert.Equal(3, last);
             Assert.Equal(1234, highScore);
@@ -283,18 +208,16 @@ public class MenuJobTests
     [Fact]
     public void PauseMenuResumesOpensOptionsLeavesAndEndsTheGame()
     {
-        Game1 game = NewGame(0, 0, false);
+        GameDriver d = new GameDriver(NewGame(Save(0)), 2500);
+        Game1 game = d.Game1;
         using (game)
         {
-            GameDriver d = new GameDriver(game, 1500);
-            Script s = ToLevelSelect(d, true);
-            float music = 0;
-            bool resumed = false, options = false, left = false;
+            float music = 0, selfPausedMusic = 0;
+            bool resumed = false, options = false, selfPausedBack = false, left = false;
             Func<bool> paused = () => game.State == Game1.GameState.PauseMenu;
             Func<bool> playing = () => game.State == Game1.GameState.Game;
-            s.Press(Start, () => d.Get<bool>("selectDifficulty"))
-                .Press(Start, playing)
-                .Wait(() => !d.Get<bool>("Loading") && !Engine.paused)
+            d.Wait(t => d.ToLevel(t, 0, Game1.PvPRules.LMS, 0, 2))
+                .Wait(t => !Engine.paused)
                 .Press(Start, paused, 1)
                 .Press(Start, playing, 1)
                 .Do(() => resumed = d.Get<int>("playerPaused") == -1)
@@ -302,25 +225,42 @@ public class MenuJobTests
                 .Press(Down, () => d.Get<int>("btnSelectedIndex") == 1)
                 .Press(Start, () => game.State == Game1.GameState.HelpPause)
                 .Do(() => music = d.Get<float>("bgmVolume"))
-                .Hold(Right, 20)
+                .HoldFor(Right, 20)
                 .Do(() => music = d.Get<float>("bgmVolume") - music)
                 .Press(B, paused)
                 .Do(() => options = d.Get<int>("btnSelectedIndex") == 0)
                 .Press(B, playing)
+                // The game pauses itself (its window lost the focus); player 2 opens Options, turns the music down and goes back
+                .Do(() =>
+                {
+                    d.Set("playerPaused", -1);
+                    game.State = Game1.GameState.PauseMenu;
+                    d.Set("btnSelectedIndex", 0);
+                    d.Set("updateTimer", 0);
+                })
+                .Press(Down, () => d.Get<int>("btnSelectedIndex") == 1, 1)
+                .Press(Start, () => game.State == Game1.GameState.HelpPause, 1)
+                .Do(() => selfPausedMusic = d.Get<float>("bgmVolume"))
+                .HoldFor(Left, 20, 1)
+                .Do(() => selfPausedMusic -= d.Get<float>("bgmVolume"))
+                .Press(B, paused, 1)
+                .Press(B, playing, 1)
+                .Do(() => selfPausedBack = true)
                 // Player 2 pauses: four items, Up wraps to Leave Game
                 .Press(Start, paused, 1)
                 .Press(Up, () => d.Get<int>("btnSelectedIndex") == 3, 1)
                 .Press(Start, playing, 1)
-                .Do(() => left = d.Get<System.Collections.Generic.List<Player>>("players").Count == 1 && !d.Get<bool[]>("controllerActivated")[1])
+                .Do(() => left = d.Players().Count == 1 && !d.Get<bool[]>("controllerActivated")[1])
                 .Press(Start, paused)
                 .Press(Down)
                 .Press(Down, () => d.Get<int>("btnSelectedIndex") == 2)
                 .Press(Start, () => game.State == Game1.GameState.MainMenu);
-            d.Run(s.Step);
+            d.Run();
 
-            Assert.True(resumed && options && left, "stopped at step " + s.Index + " of " + s.Steps.Count + ", state " + game.State
+            Assert.True(resumed && options && selfPausedBack && left, "stopped at step " + d.Index + " of " + d.Steps.Count + ", state " + game.State
                 + ", loading " + d.Get<bool>("Loading") + ", Engine.paused " + Engine.paused + ", fps " + d.Get<float>("_DisplayFPS"));
             Assert.InRange(music, 0.15f, 0.25f);
+            Assert.InRange(selfPausedMusic, 0.15f, 0.25f);
             Assert.Equal(Game1.GameState.MainMenu, game.State);
         }
     }

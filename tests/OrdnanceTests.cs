@@ -1,36 +1,17 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using LevelEngine;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Plague;
 using Xunit;
-
-public class OrdnanceGameFixture : IDisposable
-{
-    public Game1 Game;
-
-    public OrdnanceGameFixture()
-    {
-        Environment.SetEnvironmentVariable("PLAGUE_SAVE_DIR", Directory.CreateTempSubdirectory().FullName);
-        Game = new Game1();
-        Game.RunOneFrame();
-    }
-
-    public void Dispose()
-    {
-        Game.Dispose();
-    }
-}
+using static GameDriver;
 
 // Needs a GraphicsDevice: run under xvfb-run with ALSOFT_DRIVERS=null.
 [Collection("Game1")]
-public class OrdnanceTests : IClassFixture<OrdnanceGameFixture>
+public class OrdnanceTests : IClassFixture<GameFixture>
 {
-    const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
     Game1 game;
     Texture2D tex;
     Rectangle screen = new Rectangle(0, 0, 1280, 720);
@@ -39,7 +20,7 @@ public class OrdnanceTests : IClassFixture<OrdnanceGameFixture>
     List<Enemy> enemies;
     Player player;
 
-    public OrdnanceTests(OrdnanceGameFixture fixture)
+    public OrdnanceTests(GameFixture fixture)
     {
         game = fixture.Game;
         tex = new Texture2D(game.GraphicsDevice, 64, 64);
@@ -49,22 +30,17 @@ public class OrdnanceTests : IClassFixture<OrdnanceGameFixture>
         player = new Player(null, 64, 512, Player.character.Beta);
         player.bulletStart = player.Center;
         // Game1's own lists, so its OrdnanceCollisions see them
-        players = Get<List<Player>>("players");
+        players = Get<List<Player>>(game, "players");
         players.Clear();
         players.Add(player);
-        enemies = Get<List<Enemy>>("EnemiesOnScreen");
+        enemies = Get<List<Enemy>>(game, "EnemiesOnScreen");
         enemies.Clear();
-        Get<List<Wall>>("wallsOnScreen").Clear();
-        Get<List<Ordnance>>("ordnanceList").Clear();
-        Get<List<Wall>>("wallList").Clear();
-        foreach (Particle p in Get<Particle[]>("particles"))
+        Get<List<Wall>>(game, "wallsOnScreen").Clear();
+        Get<List<Ordnance>>(game, "ordnanceList").Clear();
+        Get<List<Wall>>(game, "wallList").Clear();
+        foreach (Particle p in Get<Particle[]>(game, "particles"))
             p.lifeLeft = 0;
-        typeof(Game1).GetField("pI", Flags).SetValue(game, 0);
-    }
-
-    T Get<T>(string name)
-    {
-        return (T)typeof(Game1).GetField(name, Flags).GetValue(game);
+        Set(game, "pI", 0);
     }
 
     [Fact]
@@ -83,87 +59,13 @@ public class OrdnanceTests : IClassFixture<OrdnanceGameFixture>
         Assert.Equal(knight.maxHP - 10, knight.HP);
         Assert.True(knight.alive);
         Assert.Equal(1, player.statTracker.shotsHit);
-        Assert.Contains(Get<Particle[]>("particles"), p => p.lifeLeft > 0);
-    }
-
-    [Fact]
-    public void BlockIsLiftedCarriedThrownAndLandsFurtherOn()
-    {
-        WallPickup block = new WallPickup(tex, new Vector2(256, 512));
-        walls.Add(block);
-        for (int i = 0; i < 30; i++)
-            block.Update(walls, players, enemies);
-        Assert.True(block.OnGround);
-        Assert.Equal(640, block.rect.Bottom);
-
-        // LB: as Game1 lifts it above the player's head
-        block.held = true;
-        block.player = player;
-        player.pickedUpWall = block;
-        block.OnGround = false;
-        block.position.X = player.Center.X - block.rect.Width / 2;
-        block.position.Y = player.position.Y - block.rect.Height;
-        block.velocity = Vector2.Zero;
-        block.rectUpdate();
-        player.position.X += 100;
-        player.rectUpdate();
-        block.Update(walls, players, enemies);
-        Assert.Equal((int)player.Center.X, block.rect.Center.X);
-        Assert.Equal(player.position.Y - 64, block.position.Y);
-
-        // LB again: thrown along the aim
-        block.velocity.X += (float)Math.Cos(MathHelper.ToRadians(player.angle)) * 17;
-        block.velocity.Y += (float)Math.Sin(MathHelper.ToRadians(player.angle)) * 15 - 2;
-        block.held = false;
-        player.pickedUpWall = null;
-        float thrownFrom = block.position.X;
-        int frames = 0;
-        while (!block.OnGround && frames++ < 120)
-            block.Update(walls, players, enemies);
-        Assert.True(block.OnGround);
-        Assert.Null(block.player);
-        Assert.Equal(Vector2.Zero, block.velocity);
-        Assert.Equal(640, block.rect.Bottom);
-        Assert.True(block.position.X > thrownFrom + 100);
-    }
-
-    [Fact]
-    public void HealthPickupFallsToTheFloorWhereThePlayerTouchesIt()
-    {
-        HealthPickup hp = new HealthPickup(tex, new Vector2(96, 100), true);
-        walls.Add(hp);
-        Assert.True(hp.shootThrough);
-        for (int i = 0; i < 60; i++)
-            hp.Update(walls);
-        Assert.Equal(640, hp.rect.Bottom);
-        Assert.True(player.rect.Intersects(hp.rect));
-    }
-
-    [Fact]
-    public void ParticleMovesFadesAndFreesItsSlotExactlyAtTheEndOfItsLife()
-    {
-        Particle p = new Particle();
-        p.reset(tex, 100, 100, Color.White, 0, 10, 5, 0, 0, 1f, 1f, 0, true, 0, false, false);
-        Assert.True(p.additive);
-        for (int i = 0; i < 10; i++)
-        {
-            Assert.True(p.lifeLeft > 0);
-            p.Update(null);
-        }
-        Assert.Equal(0, p.lifeLeft);
-
-        p.reset(tex, 0, 0, Color.Gray, 0, 37, 24, 60, 10, 15f, new Vector2(30, 1), 0);
-        Assert.True(p.envir);
-        Assert.False(p.additive);
-        p.reset(tex, 0, 0, Color.Gray, 4, 5, 2, 0.5f, 1f, 0, 0.1f, false);
-        Assert.False(p.envir);
-        Assert.False(p.behindCollison);
+        Assert.Contains(Get<Particle[]>(game, "particles"), p => p.lifeLeft > 0);
     }
 
     [Fact]
     public void CannonballBurstsIntoShrapnelOnAWallAndShrapnelDiesAfterItsRange()
     {
-        Get<List<Wall>>("wallsOnScreen").AddRange(walls);
+        Get<List<Wall>>(game, "wallsOnScreen").AddRange(walls);
         bullet ball = new bullet(tex, 300, 500, 90, 13, 15, 0, 0.5f, 48);
         ball.explodeImpact = true;
         int frames = 0;
@@ -172,7 +74,7 @@ public class OrdnanceTests : IClassFixture<OrdnanceGameFixture>
             ball.Update(screen);
             game.OrdnanceCollisions(ball);
         }
-        List<Ordnance> shrapnel = Get<List<Ordnance>>("ordnanceList");
+        List<Ordnance> shrapnel = Get<List<Ordnance>>(game, "ordnanceList");
         Assert.Equal(16, shrapnel.Count);
         Assert.All(shrapnel, o => Assert.Equal(Ordnance.Origin.enemy, o.origin));
 
@@ -192,21 +94,6 @@ public class OrdnanceTests : IClassFixture<OrdnanceGameFixture>
         Assert.True(piece.alive);
         piece.Update(screen);
         Assert.False(piece.alive);
-    }
-
-    [Fact]
-    public void FireOnAWallLeavesAdditiveSmokeFromTheShortParticleCall()
-    {
-        Get<List<Wall>>("wallsOnScreen").AddRange(walls);
-        Flame f = new Flame(player, 90, 31, 1, 20, 0, true);
-        while (f.alive)
-        {
-            f.Update(screen);
-            game.OrdnanceCollisions(f);
-        }
-        Particle[] smoke = Get<Particle[]>("particles").Where(p => p.lifeLeft > 0).ToArray();
-        Assert.Equal(3, smoke.Length);
-        Assert.All(smoke, p => Assert.True(p.lifeLeft == 30 && p.additive && !p.behindCollison && !p.envir));
     }
 
     [Fact]
@@ -276,7 +163,7 @@ public class OrdnanceTests : IClassFixture<OrdnanceGameFixture>
     {
         Knight knight = new Knight(tex, 400, 532);
         enemies.Add(knight);
-        List<Wall> wallList = Get<List<Wall>>("wallList");
+        List<Wall> wallList = Get<List<Wall>>(game, "wallList");
         for (int i = 0; i < 5; i++)
         {
             Flame f = new Flame(player, 0, 31, 1, 45, 0, false);

@@ -6,14 +6,12 @@ using Microsoft.Xna.Framework;
 using Plague;
 using Xunit;
 using Xunit.Abstractions;
+using static GameDriver;
 
 // Job 6 of issue 10, its weapons part: pick up and switch weapons; each of the 17 weapons fires and hurts an enemy.
 [Collection("Game1")]
 public class WeaponJobTests
 {
-    // SDL buttons of the pad stand-in
-    const int A = 0, X = 2, Start = 6, LB = 9;
-
     readonly ITestOutputHelper output;
 
     public WeaponJobTests(ITestOutputHelper output)
@@ -21,17 +19,10 @@ public class WeaponJobTests
         this.output = output;
     }
 
-    static void Press(GameDriver d, int button, bool down)
-    {
-        for (int b = 0; b < 15; b++)
-            d.Pads.SetButton(0, b, false);
-        d.Pads.SetButton(0, button, down);
-    }
-
     [Fact]
     public void EachWeaponIsPickedUpWithLBAndItsShotsHurtAnEnemy()
     {
-        Game1 game = GameDriver.NewGame();
+        Game1 game = NewGame();
         using (game)
         {
             GameDriver d = new GameDriver(game, 5000);
@@ -42,24 +33,9 @@ public class WeaponJobTests
             Vector2 start = Vector2.Zero;
             d.Run(frame =>
             {
-                // Title, campaign, Beta, the tutorial on Normal (pad 1 only)
-                if (game.State != Game1.GameState.Game || d.Get<bool>("Loading"))
-                {
-                    switch (game.State)
-                    {
-                        case Game1.GameState.CharacterSelect:
-                            Press(d, d.Get<int[]>("charSelected")[0] == -1 ? A : Start, frame % 8 < 2);
-                            break;
-                        case Game1.GameState.MainMenu:
-                            // each frame of the intro takes A only after its 30-frame fade
-                            Press(d, d.Get<Cinematic>("currentCinematic") != null ? A : Start, frame % 40 < 2);
-                            break;
-                        default:
-                            Press(d, Start, frame % 8 < 2 && game.State != Game1.GameState.Game);
-                            break;
-                    }
+                // Title, campaign, Beta, the tutorial (pad 1 only)
+                if (!d.ToLevel(frame, 0, Game1.PvPRules.LMS, 0, 1))
                     return false;
-                }
                 Player p = d.Get<List<Player>>("players")[0];
                 List<Enemy> enemies = d.Get<List<Enemy>>("enemyList");
                 List<WeaponPickup> pickups = d.Get<List<WeaponPickup>>("weaponPickupList");
@@ -83,8 +59,7 @@ public class WeaponJobTests
                 }
                 if (enemy == null || !enemies.Contains(enemy))
                 {
-                    enemy = (Enemy)typeof(Game1).GetMethod("CreateEnemy", BindingFlags.Instance | BindingFlags.NonPublic)
-                        .Invoke(game, new object[] { Enum.Parse(typeof(Game1).GetNestedType("Enemies", BindingFlags.NonPublic), "Knight"), false });
+                    enemy = (Enemy)Call(game, "CreateEnemy", Enum.Parse(typeof(Game1).GetNestedType("Enemies", BindingFlags.NonPublic), "Knight"), false);
                     enemies.Add(enemy);
                 }
                 t++;
@@ -97,7 +72,7 @@ public class WeaponJobTests
                 if (t == 1 && weapon > 1)
                     pickups.Add(new WeaponPickup(d.Get<Microsoft.Xna.Framework.Graphics.Texture2D[]>("weaponTextures")[weapon], p.rect.Center.X, p.rect.Center.Y, weapon, Engine.maxAmmo[weapon]));
                 // LB takes the weapon lying at his feet (and drops the one he held), then X is held until the enemy is hurt
-                Press(d, t < 10 ? LB : X, t == 2 || t > 10);
+                d.Pads.SetButton(0, t < 10 ? LB : X, t == 2 || t > 10);
                 if (t == 10 && weapon > 1)
                 {
                     if (p.weaponEquip != weapon)
