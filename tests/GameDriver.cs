@@ -199,7 +199,7 @@ public class GameDriver : GameComponent
     {
         Steps.Add(t =>
         {
-            Pads.SetButton(pad, button, t % 8 < 2);
+            Tap(pad, button, t, 8);
             return t % 8 == 7 && (until == null || until());
         });
         return this;
