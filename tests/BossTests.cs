@@ -81,6 +81,15 @@ public class BossTests : IClassFixture<GameFixture>
         Assert.NotSame(sat, boss.satellites[0]);
         Assert.Contains(boss.satellites[0], enemyList);
 
+        // a melee strike on the hub hurts the boss
+        Rectangle hub = boss.weakPoints[0];
+        player.position = new Vector2(hub.X - 48, hub.Y - 32);
+        player.rectUpdate();
+        player.rightFacing = true;
+        boss.hit = false;
+        new melee(player, 10).Update(players, enemyList, boss);
+        Assert.True(boss.hit);
+
         ShootUntilDead(boss, player);
     }
 
@@ -111,6 +120,27 @@ public class BossTests : IClassFixture<GameFixture>
         Assert.True(maxCharge > 1f);
 
         ShootUntilDead(boss, player);
+    }
+
+    [Fact]
+    public void FinalBossSwipesAtAPlayerCloseByAndDrawsItsClawBack()
+    {
+        Texture2D[] sheets = { tex, tex, tex };
+        BossFinal boss = new BossFinal(tex, tex, tex, tex, tex, sheets, tex, 20000, 3000, 3000, new Camera());
+        boss.enemyList = new List<Enemy>();
+        Player player = new Player(null, 19600, 2600, Player.character.Beta);
+        players.Add(player);
+        bool swiped = false;
+        for (int frame = 0; frame < 600 && !(swiped && boss.AI == BossFinal.AIState.Idle); frame++)
+        {
+            boss.Update(walls, ords, players, gameTime);
+            swiped |= boss.AI == BossFinal.AIState.Swipe;
+        }
+        Assert.True(swiped);
+        Assert.Equal(BossFinal.AIState.Idle, boss.AI);
+        Assert.True(player.HP < 100);
+        Assert.Equal(192, boss.meleeRect.Height);
+        Assert.Equal(boss.weakPoints[0].Y + 128, boss.meleeRect.Y);
     }
 
     void ShootUntilDead(Boss boss, Player shooter)

@@ -97,6 +97,19 @@ public class EnemyTests : IClassFixture<GameFixture>
     }
 
     [Fact]
+    public void LargeOozeWindsUpBeforeEveryBite()
+    {
+        OozeLarge ooze = new OozeLarge(tex, 180, 592);
+        for (int attack = 0; attack < 2; attack++)
+        {
+            RunUntil(ooze, () => ooze.state == OozeLarge.State.Attacking);
+            Frame(ooze);
+            Assert.Null(ooze.melee);
+            RunUntil(ooze, () => ooze.state == OozeLarge.State.Moving);
+        }
+    }
+
+    [Fact]
     public void ElfsArrowsArcOntoThePlayerAboveOrBelowIt()
     {
         Elf elf = new Elf(tex, tex, 15 * 64, 528);   // WriteObjects, tile -401 stands on the floor

@@ -99,6 +99,19 @@ public class LevelEngineCoreTests : IClassFixture<GameFixture>, IDisposable
     }
 
     [Fact]
+    public void BoxBlurAveragesTheBoxAroundEachPixel()
+    {
+        float[,] values = new float[8, 8];
+        for (int x = 0; x < 8; x++)
+            for (int y = 0; y < 8; y++)
+                values[x, y] = 60;
+        float[,] blurred = BoxBlur.Blur(values, 8, 8, 4, 4);
+        for (int x = 0; x < 8; x++)
+            for (int y = 0; y < 8; y++)
+                Assert.Equal(60, blurred[x, y], 3);
+    }
+
+    [Fact]
     public void LevelLayerIsReadFromItsFile()
     {
         TileSheetLayer layer = TileSheetLayer.FromFile(null, WriteLayer("none\n-1 0 5\n-2  -9\n\n3 -494 -1\n"));

@@ -196,5 +196,129 @@ public class OrdnanceTests : IClassFixture<GameFixture>
         other.rectUpdate();
         block.Update(walls, players, new List<Enemy> { other });
         Assert.Empty(block.stuckEnemies);
+
+        // a block thrown to the left hurts the enemy it hits
+        WallPickup thrown = new WallPickup(tex, other.position);
+        thrown.player = player;
+        thrown.velocity.X = -12;
+        thrown.rectUpdate();
+        other.velocity.X = 1;
+        float hp = other.HP;
+        other.WallCollideHoriz(new List<Wall> { thrown });
+        Assert.Equal(hp - 12, other.HP);
+    }
+
+    // A laser along the player's middle from x = 0; a wall stands at x 640 to 704.
+    Laser Shoot(Player shooter, Ordnance.Origin origin, Boss boss, bool wall = true)
+    {
+        Laser l = shooter == null ? new Laser(tex, tex, 0, 0, 0, 5) : new Laser(tex, tex, shooter, 5);
+        l.origin = origin;
+        l.rotation = 0;
+        l.startPosition = new Vector2(0, player.rect.Center.Y);
+        List<Wall> wallList = new List<Wall>();
+        if (wall)
+            wallList.Add(new WallStandard(new Vector2(10, player.rect.Center.Y / 64)));
+        l.InstantCollide(wallList, enemies, players, boss);
+        return l;
+    }
+
+    [Fact]
+    public void LaserHitsPlayersEnemiesAndBossUpToTheFirstWall()
+    {
+        Engine.ScreenRect = screen;
+        int y = player.rect.Center.Y;
+        Assert.Contains(player, Shoot(null, Ordnance.Origin.neutral, null).players);
+
+        // an enemy with one part before the wall and one beyond it is hit
+        Knight knight = new Knight(tex, 300, 532);
+        knight.rectArray = new[] { new Rectangle(300, y - 10, 20, 20), new Rectangle(800, y - 10, 20, 20) };
+        enemies.Add(knight);
+        Assert.Contains(knight, Shoot(player, Ordnance.Origin.player, null).enemies);
+
+        // the boss's weak point is hit before the wall, not behind it
+        BossGear boss = new BossGear(tex, tex, new List<Enemy>(), 21120f, 832f, 800f);
+        boss.active = true;
+        boss.hitBoxes = new Rectangle[0];
+        boss.weakPoints[0] = new Rectangle(400, y - 32, 64, 64);
+        Assert.Same(boss, Shoot(player, Ordnance.Origin.player, boss).boss);
+        boss.weakPoints[0].X = 900;
+        Assert.Null(Shoot(player, Ordnance.Origin.player, boss).boss);
+        Assert.Same(boss, Shoot(player, Ordnance.Origin.player, boss, false).boss);
+
+        // in a deathmatch a player's laser passes a player waiting to respawn; an enemy laser lists a player once
+        Engine.PvP = true;
+        Player other = new Player(null, 200, 512, Player.character.Ram);
+        other.respawnTimer = 60;
+        players.Add(other);
+        Assert.DoesNotContain(other, Shoot(player, Ordnance.Origin.player, null).players);
+        Assert.Single(Shoot(null, Ordnance.Origin.enemy, null).players, p => p == player);
+        Engine.PvP = false;
+    }
+
+    [Fact]
+    public void BlackHoleLetsGoOnlyOfWhatItPulledAndStartsEmptyWhenReused()
+    {
+        GameTime gameTime = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60.0));
+        BlackHole hole = new BlackHole(tex, player);
+        bullet near = new bullet(tex, player, 0, 31, 10);
+        bullet far = new bullet(tex, 5000, 100, 0, 10, 5, 0, 0, 8);
+        List<Ordnance> ords = new List<Ordnance> { hole, near, far };
+        hole.Vaccum(enemies, ords);
+        Assert.True(near.vaccuumed);
+        Assert.False(far.vaccuumed);
+
+        hole.lifeLeft = 1;
+        hole.Update(ords, gameTime);
+        Assert.False(hole.alive);
+        Assert.Equal(0.5f, near.gravity.Y);
+        Assert.Equal(0f, far.gravity.Y);
+
+        player.bulletStart = new Vector2(3000, 100);
+        hole.Reset(tex, player);
+        hole.Vaccum(enemies, ords);
+        Assert.False(near.vaccuumed);
+    }
+
+    [Fact]
+    public void CentipedeHandsItsChainToTheNextSegmentAndItsHeadStartsANewOne()
+    {
+        centipede head = new centipede(tex, tex, player, 5);
+        player.centipedeControlled = head;
+        List<Ordnance> ords = new List<Ordnance> { head };
+        for (int i = 0; i < 3; i++)
+            head.Update(ords, screen);
+        Assert.Equal(3, head.centipedesFollowing.Count);
+
+        head.Kill();
+        centipede next = player.centipedeControlled;
+        Assert.NotSame(head, next);
+        Assert.Equal(2, next.centipedesFollowing.Count);
+
+        head.Reset(tex, tex, player, 5);
+        player.centipedeControlled = head;
+        head.Update(ords, screen);
+        Assert.Single(head.centipedesFollowing);
+        Assert.Equal(2, next.centipedesFollowing.Count);
+    }
+
+    [Fact]
+    public void ShieldsRotatedRectangleKeepsItsCornersAndMeetsCircles()
+    {
+        Rectangle rect = new Rectangle(100, 100, 32, 128);
+        RectangleRotatable upright = new RectangleRotatable(rect, 0);
+        Assert.Equal(132, upright.UR.X, 2);
+        Assert.Equal(100, upright.UR.Y, 2);
+        Assert.Equal(228, upright.LL.Y, 2);
+        Assert.True(upright.Intersects(new Circle(116, 164, 4)));
+        Assert.False(upright.Intersects(new Circle(300, 164, 4)));
+
+        // tilted: a circle just inside its top end meets it, and the circle is left where it was
+        RectangleRotatable tilted = new RectangleRotatable(rect, 45);
+        Assert.True(tilted.UR.Y < tilted.LR.Y);
+        Vector2 top = ((tilted.UR + tilted.UL) / 2) * 0.8f + new Vector2(116, 164) * 0.2f;
+        Circle circle = new Circle((int)top.X, (int)top.Y, 2);
+        Assert.True(tilted.Intersects(circle));
+        Assert.Equal(new Vector2((int)top.X, (int)top.Y), circle.position);
+        Assert.False(tilted.Intersects(new Circle(116 + 40, 164 + 40, 2)));
     }
 }

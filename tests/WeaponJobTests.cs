@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using LevelEngine;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Input;
 using Plague;
 using Xunit;
 using Xunit.Abstractions;
@@ -103,6 +104,14 @@ public class WeaponJobTests
             Assert.All(hurtBy, s => Assert.Contains(":", s));
             Assert.Equal(15, dropped.Count);
             Assert.All(dropped, s => Assert.DoesNotContain("lost", s));
+
+            // aiming straight up, the Glitch's weapon 9 fires from above him
+            Call(game, "CreatePlayer", 1, Player.character.Glitch);
+            Player glitch = d.PlayerOn(1);
+            glitch.weaponEquip = 9;
+            glitch.Update(new GameTime(), new KeyboardState(Keys.W), new List<Wall>());
+            Assert.Equal(-90, glitch.angle);
+            Assert.True(glitch.bulletStart.Y < glitch.rect.Top);
         }
     }
 }

@@ -76,6 +76,7 @@ namespace LevelEngine
                         currentAnim = animAttacking;
                         state = State.Attacking;
                         stateTimer = 0;
+                        currentAnim.CurrentFrame = 0;
                         currentAnim.playAnimation = true;
                     }
                     else SlowToStop();

@@ -245,7 +245,7 @@ namespace Plague
                     }
                 }
             }
-            else if (l.origin == LevelEngine.Ordnance.Origin.enemy || l.origin == LevelEngine.Ordnance.Origin.neutral)
+            if (l.origin == LevelEngine.Ordnance.Origin.enemy || l.origin == LevelEngine.Ordnance.Origin.neutral)
             {
                 for (int j = 0; j < players.Count; j++)//player collision
                 {
@@ -255,7 +255,7 @@ namespace Plague
                     }
                 }
             }
-            if (LevelEngine.Engine.PvP)
+            if (LevelEngine.Engine.PvP && l.origin == LevelEngine.Ordnance.Origin.player)
             {
                 for (int j = 0; j < players.Count; j++)//PvP
                 {

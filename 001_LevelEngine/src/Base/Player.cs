@@ -202,7 +202,7 @@ namespace LevelEngine
                     weaponAngle[7, 2] = new Vector2(47, -3);
                     weaponAngle[7, 3] = new Vector2(46, 39);
                     weaponAngle[7, 4] = new Vector2(8, 54);
-                    weaponAngle[8, 0] = new Vector2(-4, 87);
+                    weaponAngle[8, 0] = new Vector2(-4, -87);
                     weaponAngle[8, 1] = new Vector2(38, -64);
                     weaponAngle[8, 2] = new Vector2(46, -4);
                     weaponAngle[8, 3] = new Vector2(40, 33);

@@ -36,7 +36,7 @@ namespace LevelEngine
         {
             for (int i = 0; i < 4; i++)
             {
-                if ((transitionTimer == 0 && keyboardHandler.IsKeyDown(Keys.Enter) || buttonHandler.IsButtonPressed(i, Buttons.A)))
+                if (transitionTimer == 0 && (keyboardHandler.IsKeyDown(Keys.Enter) || buttonHandler.IsButtonPressed(i, Buttons.A)))
                 {
                     transitionTimer = 30;
                 }

@@ -244,7 +244,7 @@ namespace LevelEngine
                         }
                         else if (!wall.held && wall.player != null)
                         {
-                            Damage(wall.velocity.Y);
+                            Damage(Math.Abs(wall.velocity.Y));
                             wall.velocity.X = 0;
                             wall.velocity.Y = 0;
 
@@ -306,7 +306,7 @@ namespace LevelEngine
                         }
                         else if (!wall.held && wall.player != null)
                         {
-                            Damage(wall.velocity.X);
+                            Damage(Math.Abs(wall.velocity.X));
                             wall.velocity.X /= -2;
                             velocity.X /= 2;
                             wall.velocity.X += velocity.X;

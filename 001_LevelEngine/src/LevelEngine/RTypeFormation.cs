@@ -235,7 +235,7 @@ namespace LevelEngine
                     if (timer[0] <= 0)
                     {
                         bool exit = false;
-                        for (int j = 0; j < segments.GetUpperBound(1); j++)
+                        for (int j = 0; j <= segments.GetUpperBound(1); j++)
                         {
                             if (segments[0, j].alive && segments[0, j].rect.Intersects(Engine.ScreenRect))
                             {

@@ -600,7 +600,7 @@ namespace LevelEngine
                                     playerList[i].velocity.X = (float)Math.Cos(angle) * 18;
                                     playerList[i].velocity.Y = (float)Math.Sin(angle) * 18;
                                     meleeHit = true;
-                                    break;
+                                    continue;
                                 }
                                 if (damageRectMelee.Intersects(playerList[i].rect))
                                 {

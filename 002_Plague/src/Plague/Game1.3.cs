@@ -338,9 +338,9 @@ namespace Plague
             for (int y = 0; y < texture.Height; y++)
                 for (int x = 0; x < texture.Width; x++)
                 {
-                    color1D[x + y * texture.Width].R = (byte)(rValues[x, y] * 1.5f);
-                    color1D[x + y * texture.Width].G = (byte)(gValues[x, y] * 1.5f);
-                    color1D[x + y * texture.Width].B = (byte)(bValues[x, y] * 1.5f);
+                    color1D[x + y * texture.Width].R = (byte)Math.Min(rValues[x, y] * 1.5f, 255);
+                    color1D[x + y * texture.Width].G = (byte)Math.Min(gValues[x, y] * 1.5f, 255);
+                    color1D[x + y * texture.Width].B = (byte)Math.Min(bValues[x, y] * 1.5f, 255);
                 }
 
             texture.SetData(color1D);

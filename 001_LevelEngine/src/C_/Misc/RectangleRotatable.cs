@@ -32,10 +32,10 @@ namespace LevelEngine
             pivot.Y = rect.Center.Y;
             radius = Vector2.Distance(pivot, UR);
             angle = MathHelper.ToRadians(ang);
-            double ur = Math.Atan2(pivot.Y - UR.Y, UR.X - pivot.X);
-            double ul = Math.Atan2(pivot.Y - UL.Y, UL.X - pivot.X);
-            double lr = Math.Atan2(pivot.Y - LR.Y, LR.X - pivot.X);
-            double ll = Math.Atan2(pivot.Y - LL.Y, LL.X - pivot.X);
+            double ur = Math.Atan2(UR.Y - pivot.Y, UR.X - pivot.X);
+            double ul = Math.Atan2(UL.Y - pivot.Y, UL.X - pivot.X);
+            double lr = Math.Atan2(LR.Y - pivot.Y, LR.X - pivot.X);
+            double ll = Math.Atan2(LL.Y - pivot.Y, LL.X - pivot.X);
             ur += angle;
             ul += angle;
             lr += angle;
@@ -148,11 +148,11 @@ namespace LevelEngine
         }
         public bool Intersects(Circle circle)
         {
-            double ur = Math.Atan2(pivot.Y - UR.Y, UR.X - pivot.X);
-            double ul = Math.Atan2(pivot.Y - UL.Y, UL.X - pivot.X);
-            double lr = Math.Atan2(pivot.Y - LR.Y, LR.X - pivot.X);
-            double ll = Math.Atan2(pivot.Y - LL.Y, LL.X - pivot.X);
-            double cir = Math.Atan2(pivot.Y - circle.position.Y, circle.position.X - pivot.X);
+            double ur = Math.Atan2(UR.Y - pivot.Y, UR.X - pivot.X);
+            double ul = Math.Atan2(UL.Y - pivot.Y, UL.X - pivot.X);
+            double lr = Math.Atan2(LR.Y - pivot.Y, LR.X - pivot.X);
+            double ll = Math.Atan2(LL.Y - pivot.Y, LL.X - pivot.X);
+            double cir = Math.Atan2(circle.position.Y - pivot.Y, circle.position.X - pivot.X);
             ur -= angle;
             ul -= angle;
             lr -= angle;
@@ -162,13 +162,13 @@ namespace LevelEngine
             Vector2 tempUL = RotatePoint(UL, pivot, ul, radius);
             Vector2 tempLR = RotatePoint(LR, pivot, lr, radius);
             Vector2 tempLL = RotatePoint(LL, pivot, ll, radius);
-            Circle tempCircle = circle;
+            Circle tempCircle = new Circle(0, 0, circle.Radius);
             tempCircle.position = RotatePoint(circle.position, pivot,
                 cir, Vector2.Distance(circle.position, pivot));
-            newRect.X = (int)tempUR.X;
-            newRect.Y = (int)tempUR.Y;
-            newRect.Width = (int)tempLL.X - (int)tempUR.X;
-            newRect.Height = (int)tempLL.Y - (int)tempUR.Y;
+            newRect.X = (int)tempUL.X;
+            newRect.Y = (int)tempUL.Y;
+            newRect.Width = (int)tempLR.X - (int)tempUL.X;
+            newRect.Height = (int)tempLR.Y - (int)tempUL.Y;
             if (tempCircle.Intersects(newRect))
                 return true;
             return false;

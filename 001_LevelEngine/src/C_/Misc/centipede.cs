@@ -190,6 +190,7 @@ namespace LevelEngine
             if (centipedesFollowing.Count > 0)
             {
                 centipedesFollowing.First().BecomeParent(centipedesFollowing);
+                centipedesFollowing = new List<centipede>();
             }
         }
         void PointDir()

@@ -96,6 +96,7 @@ namespace LevelEngine
                                     if (rect.Intersects(levelBoss.weakPoints[i]))
                                     {
                                         bossHit = true;
+                                        levelBoss.Damage(damage, null);
                                         if (player != null)
                                         {
                                             player.statTracker.points += (int)(damage / levelBoss.maxHP * levelBoss.points + Engine.difficulty * damage / levelBoss.maxHP * levelBoss.points / 2f) * 2;
@@ -107,6 +108,7 @@ namespace LevelEngine
                                                 player.statTracker.enemiesKilled++;
                                             }
                                         }
+                                        break;
                                     }
                                 }
                             }

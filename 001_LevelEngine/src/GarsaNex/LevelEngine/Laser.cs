@@ -144,7 +144,7 @@ namespace LevelEngine
                 if (levelBoss != null && levelBoss.alive && levelBoss.active)
                     shortestDist = Math.Min(shortestDist, CheckCollision(levelBoss));
             }
-            else if (origin == Origin.enemy || origin == Origin.neutral)
+            if (origin == Origin.enemy || origin == Origin.neutral)
             {
                 for (int i = 0; i < playerList.Count; i++)
                 {
@@ -154,11 +154,12 @@ namespace LevelEngine
 
             }
 
-            if (Engine.PvP)
+            if (Engine.PvP && origin == Origin.player)
             {
                 for (int i = 0; i < playerList.Count; i++)
                 {
-                    shortestDist = Math.Min(shortestDist, CheckCollision(playerList[i]));
+                    if (playerList[i].respawnTimer == 0)
+                        shortestDist = Math.Min(shortestDist, CheckCollision(playerList[i]));
                 }
             }
 
@@ -183,6 +184,9 @@ namespace LevelEngine
             {
                 if (AddToList(players[i])) i--;
             }
+
+            if (boss != null)
+                AddToList(boss);
             return shortestDist;
 
 
@@ -277,9 +281,10 @@ namespace LevelEngine
                     boundingBox.Max.X = enemy.rectArray[i].Right;
                     boundingBox.Max.Y = enemy.rectArray[i].Bottom;
 
-                    if (ray.Intersects(boundingBox) > shortestDist && ray.Intersects(boundingBox) != null) { enemies.Remove(enemy); return true; }
+                    if (ray.Intersects(boundingBox) <= shortestDist) return false;
                 }
-                return false;
+                enemies.Remove(enemy);
+                return true;
             }
         }
 
@@ -350,9 +355,10 @@ namespace LevelEngine
                 boundingBox.Max.X = boss.weakPoints[i].Right;
                 boundingBox.Max.Y = boss.weakPoints[i].Bottom;
 
-                if (ray.Intersects(boundingBox) > shortestDist && ray.Intersects(boundingBox) != null) { boss = null; return true; }
+                if (ray.Intersects(boundingBox) <= shortestDist) return false;
             }
-            return false;
+            boss = null;
+            return true;
         }
 
 

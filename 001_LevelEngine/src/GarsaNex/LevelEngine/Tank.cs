@@ -89,7 +89,7 @@ namespace LevelEngine
 
         private void ShootSmallGun(List<Ordnance> ordnanceList)
         {
-            bullet newbullet = new bullet(ordnanceTextures[0], Center.X + (rightFacing ? 224 : -224), Center.Y + 18, (float)(rightFacing ? 0 : -180 + random.Next(4) - 2), random.Next(30, 32), 3, 0, 0, 10);
+            bullet newbullet = new bullet(ordnanceTextures[0], Center.X + (rightFacing ? 224 : -224), Center.Y + 18, (float)((rightFacing ? 0 : -180) + random.Next(4) - 2), random.Next(30, 32), 3, 0, 0, 10);
             newbullet.origin = Ordnance.Origin.enemy;
             ordnanceList.Add(newbullet);
             

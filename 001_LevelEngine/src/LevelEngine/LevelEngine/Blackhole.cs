@@ -65,6 +65,8 @@ namespace LevelEngine
             alive = true;
             lifeLeft = 300;
             scale = 1;
+            enemiesWithinRange.Clear();
+            ordnanceWithinRange.Clear();
         }
 
         // Update
@@ -76,10 +78,10 @@ namespace LevelEngine
                 alive = false;
                 for (int i = 0; i < enemiesWithinRange.Count; i++)
                     enemiesWithinRange[i].vaccuumed = false;
-                for (int i = 0; i < ordnanceList.Count; i++)
+                for (int i = 0; i < ordnanceWithinRange.Count; i++)
                 {
-                    ordnanceList[i].vaccuumed = false;
-                    ordnanceList[i].gravity.Y = .5f;
+                    ordnanceWithinRange[i].vaccuumed = false;
+                    ordnanceWithinRange[i].gravity.Y = .5f;
                 }
             }
             if (speed > 0)

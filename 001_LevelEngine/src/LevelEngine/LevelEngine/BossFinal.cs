@@ -449,7 +449,7 @@ namespace LevelEngine
                     case AIState.Swipe:
                         if (stateTimer == -1)
                         {
-                            animClawSwipe[0].CurrentFrame = animClawSwipe[1].CurrentFrame = 0;
+                            animClawSwipe[0].CurrentFrame = animClawSwipe[1].CurrentFrame = animClawSwipe[2].CurrentFrame = 0;
                             animIndex = 0;
                             currentAnim = animClawSwipe[animIndex];
                         }
@@ -474,9 +474,9 @@ namespace LevelEngine
                                 }
                             }
 
-                            if (animIndex == 1)
+                            if (animIndex >= 1)
                             {
-                                switch (currentAnim.CurrentFrame)
+                                switch (animIndex == 1 ? currentAnim.CurrentFrame : 4)
                                 {
                                     case 0:
                                         meleeRect.X = weakPoints[0].X - 200;

@@ -21,9 +21,10 @@ namespace LevelEngine
             //loop through every pixel of the image
             for (int y = 0; y < Height; y++)
             {
-                for (int x = BoxWidth / 2; x < Width; x++)
+                for (int x = 0; x < Width; x++)
                 {
                     float val = 0;
+                    int count = 0;
 
                     //average the pixels around in the defined range
                     for (int boxX = -(BoxWidth / 2); boxX < BoxWidth / 2; boxX++)
@@ -35,12 +36,13 @@ namespace LevelEngine
                             {
                                 //add the individual pixel color to the average
                                 val += Values[x + boxX, y + boxY];
+                                count++;
                             }
                         }
                     }
 
                     //set the pixel in the blurred image to the average colour
-                    NewValues[(x + (BoxWidth / 2)) % Width, y] = val / (BoxWidth + BoxHeight);
+                    NewValues[x, y] = val / count;
                 }
             }
 

@@ -277,7 +277,7 @@ namespace Plague
                 player.ammo--;
             if (ordnanceList.OfType<Flame>().Any(item => !item.alive))
             {
-                ordnanceList.OfType<Flame>().First(item => !item.alive).Reset(player, (float)player.angle + (float)(random.NextDouble() * 8.0f) - 4.0f, 31 + random.Next(2), damage[6], 45, 0, false);
+                ordnanceList.OfType<Flame>().First(item => !item.alive).Reset(player, (float)player.angle + (float)(random.NextDouble() * 8.0f) - 4.0f, 23 + random.Next(2), damage[6], 45, 0, false);
             }
             else
             {

@@ -373,6 +373,7 @@ namespace Plague
                         a.timer = Int32.MinValue;
                         a.explodeImpact = false;
                         PlaySound(sndRocketExplode, a.rectArray[0].Center.X, 0.6f, 0);
+                        return;
                     }
                 }
             }

@@ -543,7 +543,7 @@ namespace Plague
                             }
                             sndEfcVolume = MathHelper.Clamp((float)(Math.Round(sndEfcVolume * 100) / 100), 0, 1.0f);
                         }
-                        else if (WasPressed(0, Buttons.Start, Keys.Enter) && btnSelectedIndex == 2)
+                        else if (WasPressed(playerPaused, Buttons.Start, Keys.Enter) && btnSelectedIndex == 2)
                         {
                             State = GameState.PauseMenu;
                             btnSelectedIndex = 0;
@@ -1589,7 +1589,7 @@ namespace Plague
                                             player.pickedUpWall.velocity.Y -= 2;
                                             player.pickedUpWall.held = false;
                                             player.pickedUpWall = null;
-                                            break;
+                                            continue;
                                         }
                                     }
 
@@ -2643,17 +2643,17 @@ namespace Plague
                                         {
                                             for (int j = 0; j < 2; j++)
                                             {
-                                                particleEmit(s.center.X, s.center.Y, sprStar, Color.White, 32, 15, 3, 1f, 0.25f, 0.5f, 0.3f - random.Next(1) * 0.6f, true);
+                                                particleEmit(s.center.X, s.center.Y, sprStar, Color.White, 32, 15, 3, 1f, 0.25f, 0.5f, 0.3f - random.Next(2) * 0.6f, true);
                                             }
-                                            particleEmit(s.center.X, s.center.Y, sprStar, Color.White, 32, 15, 3, 1f, 0.375f, 0.5f, 0.3f - random.Next(1) * 0.6f, true);
+                                            particleEmit(s.center.X, s.center.Y, sprStar, Color.White, 32, 15, 3, 1f, 0.375f, 0.5f, 0.3f - random.Next(2) * 0.6f, true);
                                         }
                                         else if (s.explode)
                                         {
                                             for (int j = 0; j < 5; j++)
                                             {
-                                                particleEmit(s.center.X, s.center.Y, sprStar, Color.White, 32, 30 + random.Next(10), 3 + random.Next(9), 1f, 0.25f, 0.3f, 0.3f - random.Next(1) * 0.6f, true);
-                                                particleEmit(s.center.X, s.center.Y, sprStar, Color.White, 32, 30 + random.Next(10), 3 + random.Next(9), 1f, 0.25f, 0.3f, 0.3f - random.Next(1) * 0.6f, true);
-                                                particleEmit(s.center.X, s.center.Y, sprStar, Color.White, 32, 25 + random.Next(10), 3 + random.Next(7), 1f, 0.375f, 0.3f, 0.3f - random.Next(1) * 0.6f, true);
+                                                particleEmit(s.center.X, s.center.Y, sprStar, Color.White, 32, 30 + random.Next(10), 3 + random.Next(9), 1f, 0.25f, 0.3f, 0.3f - random.Next(2) * 0.6f, true);
+                                                particleEmit(s.center.X, s.center.Y, sprStar, Color.White, 32, 30 + random.Next(10), 3 + random.Next(9), 1f, 0.25f, 0.3f, 0.3f - random.Next(2) * 0.6f, true);
+                                                particleEmit(s.center.X, s.center.Y, sprStar, Color.White, 32, 25 + random.Next(10), 3 + random.Next(7), 1f, 0.375f, 0.3f, 0.3f - random.Next(2) * 0.6f, true);
                                             }
                                         }
                                     }
@@ -2712,6 +2712,7 @@ namespace Plague
                                                 b.angleDiff.RemoveAt(j);
                                                 b.enemyAngle.RemoveAt(j);
                                                 b.enemyMat.RemoveAt(j);
+                                                j--;
                                             }
                                         }
                                     }

@@ -556,8 +556,8 @@ namespace Plague
 
                             for (int i = 0; i < ordnanceList.Count; i++)
                             {
-                                if (!(ordnanceList[i] is BlackHole) && ordnanceList[i] is LevelEngine.Laser || ordnanceList[i] is LevelEngine.shield ||
-                                    ordnanceList[i].rectArray[0].Intersects(screenRect))
+                                if (!(ordnanceList[i] is BlackHole) && (ordnanceList[i] is LevelEngine.Laser || ordnanceList[i] is LevelEngine.shield ||
+                                    ordnanceList[i].rectArray[0].Intersects(screenRect)))
                                     ordnanceList[i].Draw(spriteBatch);
                             }
 
@@ -780,7 +780,7 @@ namespace Plague
                                                 debugPosX * 3.3f + debugPosY * 19 + debugPosX * i * 15, Color.White, Color.Black);
                                             DrawOutlineText(font, "Shots Fired: " + p.statTracker.shotsFired,
                                                 debugPosX * 3.3f + debugPosY * 21 + debugPosX * i * 15, Color.White, Color.Black);
-                                            DrawOutlineText(font, "Accuracy: " + Math.Round(((float)p.statTracker.shotsHit / (float)p.statTracker.shotsFired) * 1000) / 10 + "%",
+                                            DrawOutlineText(font, "Accuracy: " + (p.statTracker.shotsFired > 0 ? Math.Round(((float)p.statTracker.shotsHit / (float)p.statTracker.shotsFired) * 1000) / 10 : 0) + "%",
                                                 debugPosX * 3.3f + debugPosY * 23 + debugPosX * i * 15, Color.White, Color.Black);
                                             DrawOutlineText(font, "Weapons Found: " + p.statTracker.weaponsFound,
                                                 debugPosX * 3.3f + debugPosY * 25 + debugPosX * i * 15, Color.White, Color.Black);
@@ -862,22 +862,24 @@ namespace Plague
                                             allCharacters++;
 
                                     Vector2 portraitPos = Vector2.UnitY * 512;
+                                    int rank = 0;
                                     for (int i = 0; i < 4; i++)
                                     {
                                         if (charSelected[i] > -1)
                                         {
-                                            portraitPos.X = (int)(screenCenter.X - allCharacters * 265 / 2f + i * 265 + 64);
+                                            portraitPos.X = (int)(screenCenter.X - allCharacters * 265 / 2f + rank * 265 + 64);
                                             portraitPos.Y = 512;
 
                                             spriteBatch.Draw(LevelEngine.Engine.sprPixel, portraitPos - Vector2.One * 2, null, Color.White, 0, Vector2.Zero, 128 + 4, SpriteEffects.None, 0);
 
-                                            spriteBatch.Draw(charPortraits[FindPlayerUsingController(i).name], portraitPos, null, Color.White, 0f, Vector2.Zero, 0.5f, i + 1 > allCharacters / 2 ? SpriteEffects.FlipHorizontally : SpriteEffects.None, 0);
-                                            if (i < allCharacters - 1)
+                                            spriteBatch.Draw(charPortraits[FindPlayerUsingController(i).name], portraitPos, null, Color.White, 0f, Vector2.Zero, 0.5f, rank + 1 > allCharacters / 2 ? SpriteEffects.FlipHorizontally : SpriteEffects.None, 0);
+                                            if (rank < allCharacters - 1)
                                             {
                                                 portraitPos.X += 196.5f;
                                                 portraitPos.Y += 64;
                                                 DrawOutlineText(font, "vs.", portraitPos - font.MeasureString("vs.") / 2, Color.White, Color.Black);
                                             }
+                                            rank++;
                                         }
                                     }
                                 }

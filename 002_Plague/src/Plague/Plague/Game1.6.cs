@@ -172,12 +172,12 @@ namespace Plague
 
                 int time = players[0].statTracker.timeTaken;
                 int minutes = 0, hours = 0;
-                while (time > 3600)
+                while (time >= 3600)
                 {
                     time -= 3600;
                     hours++;
                 }
-                while (hours > 60)
+                while (hours >= 60)
                 {
                     hours -= 60;
                     minutes++;
@@ -256,12 +256,16 @@ namespace Plague
 
                 Stream stream = container.OpenFile(filename, FileMode.Create);
 
-
-                XmlSerializer serializer = new XmlSerializer(typeof(SaveGame));
-                serializer.Serialize(stream, data);
-
-                stream.Close();
-                container.Dispose();
+                try
+                {
+                    XmlSerializer serializer = new XmlSerializer(typeof(SaveGame));
+                    serializer.Serialize(stream, data);
+                }
+                finally
+                {
+                    stream.Close();
+                    container.Dispose();
+                }
             }
         }
         
@@ -292,14 +296,25 @@ namespace Plague
 
                 // Read the data from the file.
                 XmlSerializer serializer = new XmlSerializer(typeof(SaveGame));
-                SaveGame data = (SaveGame)serializer.Deserialize(stream);
+                SaveGame data;
+                try
+                {
+                    data = (SaveGame)serializer.Deserialize(stream);
+                }
+                catch (InvalidOperationException)
+                {
+                    // A save that can't be read is treated as none.
+                    saveGameFound = false;
+                    return;
+                }
+                finally
+                {
+                    // Close the file.
+                    stream.Close();
 
-
-                // Close the file.
-                stream.Close();
-
-                // Dispose the container, to commit changes.
-                container.Dispose();
+                    // Dispose the container, to commit changes.
+                    container.Dispose();
+                }
 
                 // Apply the data that was read.
                 LevelEngine.Engine.levelsUnlocked = data.levelsUnlocked;

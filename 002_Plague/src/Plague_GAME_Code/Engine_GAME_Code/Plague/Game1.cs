@@ -131,7 +131,7 @@ namespace Plague
 
             //Check collisions with ally bullets and other rockets.
             //Separated between enemybullets and allybullets.
-            else if (a.origin == Ordnance.Origin.enemy || a.origin == Ordnance.Origin.neutral)
+            if (a.origin == Ordnance.Origin.enemy || a.origin == Ordnance.Origin.neutral)
             {
                 for (int i = 0; i < ordnanceList.Count; i++)
                 {

@@ -377,7 +377,7 @@ namespace LevelEngine
                 {
                     velocity.X = 0;
                 }
-                else if (velocity.X <= acceleration)
+                else if (velocity.X <= -acceleration)
                 {
                     velocity.X += acceleration;
                 }
@@ -396,7 +396,7 @@ namespace LevelEngine
                 {
                     velocity.Y = 0;
                 }
-                else if (velocity.Y <= acceleration)
+                else if (velocity.Y <= -acceleration)
                 {
                     velocity.Y += acceleration;
                 }
