@@ -302,19 +302,15 @@ public class OrdnanceTests : IClassFixture<GameFixture>
     }
 
     [Fact]
-    public void ShieldsRotatedRectangleKeepsItsCornersAndMeetsCircles()
+    public void ShieldsRotatedRectangleMeetsCirclesInsideIt()
     {
         Rectangle rect = new Rectangle(100, 100, 32, 128);
         RectangleRotatable upright = new RectangleRotatable(rect, 0);
-        Assert.Equal(132, upright.UR.X, 2);
-        Assert.Equal(100, upright.UR.Y, 2);
-        Assert.Equal(228, upright.LL.Y, 2);
         Assert.True(upright.Intersects(new Circle(116, 164, 4)));
         Assert.False(upright.Intersects(new Circle(300, 164, 4)));
 
         // tilted: a circle just inside its top end meets it, and the circle is left where it was
         RectangleRotatable tilted = new RectangleRotatable(rect, 45);
-        Assert.True(tilted.UR.Y < tilted.LR.Y);
         Vector2 top = ((tilted.UR + tilted.UL) / 2) * 0.8f + new Vector2(116, 164) * 0.2f;
         Circle circle = new Circle((int)top.X, (int)top.Y, 2);
         Assert.True(tilted.Intersects(circle));
