@@ -251,7 +251,10 @@ public class OrdnanceTests : IClassFixture<GameFixture>
         other.respawnTimer = 60;
         players.Add(other);
         Assert.DoesNotContain(other, Shoot(player, Ordnance.Origin.player, null).players);
-        Assert.Single(Shoot(null, Ordnance.Origin.enemy, null).players, p => p == player);
+        Laser enemyLaser = Shoot(null, Ordnance.Origin.enemy, null);
+        Assert.Single(enemyLaser.players, p => p == player);
+        game.OrdnanceCollisions(enemyLaser);
+        Assert.Equal(5, player.statTracker.damageTaken);
         Engine.PvP = false;
     }
 
