@@ -227,7 +227,10 @@ public class OrdnanceTests : IClassFixture<GameFixture>
     {
         Engine.ScreenRect = screen;
         int y = player.rect.Center.Y;
-        Assert.Contains(player, Shoot(null, Ordnance.Origin.neutral, null).players);
+        Laser neutral = Shoot(null, Ordnance.Origin.neutral, null);
+        Assert.Contains(player, neutral.players);
+        game.OrdnanceCollisions(neutral);
+        Assert.Equal(5, player.statTracker.damageTaken);
 
         // an enemy with one part before the wall and one beyond it is hit
         Knight knight = new Knight(tex, 300, 532);
@@ -254,7 +257,7 @@ public class OrdnanceTests : IClassFixture<GameFixture>
         Laser enemyLaser = Shoot(null, Ordnance.Origin.enemy, null);
         Assert.Single(enemyLaser.players, p => p == player);
         game.OrdnanceCollisions(enemyLaser);
-        Assert.Equal(5, player.statTracker.damageTaken);
+        Assert.Equal(10, player.statTracker.damageTaken);
         Engine.PvP = false;
     }
 
