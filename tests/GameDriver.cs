@@ -41,8 +41,11 @@ public class GameFixture : IDisposable
         Game.RunOneFrame();
     }
 
+    // Tests may draw after the first frame. Closing the display while Mesa's software renderer still draws it can hang
+    // the renderer's threads, so Present first: it waits until the frame is drawn.
     public void Dispose()
     {
+        Game.GraphicsDevice.Present();
         Game.Dispose();
     }
 }
