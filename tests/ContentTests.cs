@@ -37,7 +37,7 @@ namespace Tests
             string root = RepoRoot();
             List<KeyValuePair<string, string>> assets = new List<KeyValuePair<string, string>>();
             Regex load = new Regex("Load<(\\w+)>\\((@?)\"([^\"]+)\"\\)|loadDialog\\(\"([^\"]+)\"");
-            foreach (string dir in new[] { "LevelEngine/src", "002_Plague" })
+            foreach (string dir in new[] { "LevelEngine/src", "Plague" })
             {
                 foreach (string file in Directory.GetFiles(Path.Combine(root, dir), "*.cs", SearchOption.AllDirectories))
                 {
@@ -51,7 +51,7 @@ namespace Tests
                     }
                 }
             }
-            string levels = Path.Combine(root, "002_Plague/Content/Levels");
+            string levels = Path.Combine(root, "Plague/Content/Levels");
             if (Directory.Exists(levels))
             {
                 foreach (string file in Directory.GetFiles(levels, "*.lyr", SearchOption.AllDirectories))
