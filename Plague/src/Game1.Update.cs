@@ -578,7 +578,7 @@ namespace Plague
                         if (transitionTimer == 0)
                         {
                             bool charsSelected = false;
-                            bool charsSelectedP1 = true;
+                            bool allActiveCharsSelected = true;
                             for (int i = 0; i < 4; i++)
                             {
                                 if (controllerActivated[i])
@@ -589,7 +589,7 @@ namespace Plague
                                     }
                                     else
                                     {
-                                        charsSelectedP1 = false;
+                                        allActiveCharsSelected = false;
                                     }
                                 }
                             }
@@ -600,7 +600,7 @@ namespace Plague
                             }
                             if (charsSelected)
                             {
-                                if (charsSelectedP1)
+                                if (allActiveCharsSelected)
                                 {
                                     State = GameState.LevelSelect;
                                     btnSelectedIndex = 0;
@@ -1835,24 +1835,24 @@ namespace Plague
                                             boss.enemyList = enemyList;
                                             if (boss.firedCannon)
                                             {
-                                                Vector2 bomberSoundPos = new Vector2();
-                                                bomberSoundPos.X = boss.position.X + boss.cannonPos[boss.cannonsFired - 1].X + (float)Math.Cos(MathHelper.ToRadians(boss.cannonAngle[boss.cannonsFired - 1])) * 50.7f;
-                                                bomberSoundPos.Y = boss.position.Y + boss.cannonPos[boss.cannonsFired - 1].Y + (float)Math.Sin(MathHelper.ToRadians(boss.cannonAngle[boss.cannonsFired - 1])) * 50.7f;
+                                                Vector2 cannonMuzzlePos = new Vector2();
+                                                cannonMuzzlePos.X = boss.position.X + boss.cannonPos[boss.cannonsFired - 1].X + (float)Math.Cos(MathHelper.ToRadians(boss.cannonAngle[boss.cannonsFired - 1])) * 50.7f;
+                                                cannonMuzzlePos.Y = boss.position.Y + boss.cannonPos[boss.cannonsFired - 1].Y + (float)Math.Sin(MathHelper.ToRadians(boss.cannonAngle[boss.cannonsFired - 1])) * 50.7f;
                                                 for (int i = 0; i < 8; i++)
                                                 {
-                                                    particleEmit(bomberSoundPos.X,
-                                                        bomberSoundPos.Y,
+                                                    particleEmit(cannonMuzzlePos.X,
+                                                        cannonMuzzlePos.Y,
                                                         sprSmokeGradient, Color.DarkGray, 2, random.Next(16, 26), random.Next(7, 12),
                                                         boss.cannonAngle[boss.cannonsFired - 1], 90, 0.35f, 0.85f, 0f, true);
                                                 }
                                                 for (int i = 0; i < 8; i++)
                                                 {
-                                                    particleEmit(bomberSoundPos.X,
-                                                        bomberSoundPos.Y,
+                                                    particleEmit(cannonMuzzlePos.X,
+                                                        cannonMuzzlePos.Y,
                                                         sprSmokeGradient, flameColor2, 2, random.Next(6, 8), random.Next(15, 22),
                                                         boss.cannonAngle[boss.cannonsFired - 1], 90, 1f, 0.85f, 0f, true);
                                                 }
-                                                PlaySound(sndRocket, bomberSoundPos.X, 0.9f, (float)random.NextDouble() / 20 - 0.4f);
+                                                PlaySound(sndRocket, cannonMuzzlePos.X, 0.9f, (float)random.NextDouble() / 20 - 0.4f);
                                             }
                                             if (boss.firedBomb)
                                             {
@@ -2756,17 +2756,17 @@ namespace Plague
                                     }
                                 }
                                 // Reverse sort, to make centipedes work
-                                centipede[] centAtOpXCoords = ordnanceList.OfType<centipede>().Reverse().ToArray();
+                                centipede[] centipedesReversed = ordnanceList.OfType<centipede>().Reverse().ToArray();
                                 bool cSoundPlayed = false;
-                                for (int i = 0; i < centAtOpXCoords.Length; i++)
+                                for (int i = 0; i < centipedesReversed.Length; i++)
                                 {
-                                    centAtOpXCoords[i].Update(ordnanceList, screenRect);
-                                    OrdnanceCollisions(centAtOpXCoords[i]);
+                                    centipedesReversed[i].Update(ordnanceList, screenRect);
+                                    OrdnanceCollisions(centipedesReversed[i]);
                                     if (!cSoundPlayed)
                                     {
                                         if (updateTimer % 5 == 0)
                                         {
-                                            PlaySound(sndCentipedeBullet, centAtOpXCoords[i].center.X, 0.6f * weaponSoundCoeff, 0f);
+                                            PlaySound(sndCentipedeBullet, centipedesReversed[i].center.X, 0.6f * weaponSoundCoeff, 0f);
                                         }
                                         cSoundPlayed = true;
                                     }
