@@ -20,8 +20,7 @@ namespace Plague
     {
         protected override void Update(GameTime gameTime)
         {            
-            float ElpTime = (float)gameTime.ElapsedGameTime.TotalSeconds;
-            _Interval += ElpTime;
+            _Interval += (float)gameTime.ElapsedGameTime.TotalSeconds;
 
             if (_Interval >= 1f)
             {
@@ -1904,10 +1903,7 @@ namespace Plague
                                             }
                                             if (boss.rocketLaunch)
                                             {
-                                                Vector2 bomberSoundPos = new Vector2();
-                                                bomberSoundPos.X = boss.weakPoints[0].Center.X - 5;
-                                                bomberSoundPos.Y = boss.weakPoints[0].Center.Y;
-                                                PlaySound(sndRocket, bomberSoundPos.X, 0.8f, 0);
+                                                PlaySound(sndRocket, boss.weakPoints[0].Center.X - 5, 0.8f, 0);
                                             }
                                             else if (boss.laserFired)
                                             {
@@ -2104,11 +2100,11 @@ namespace Plague
                                     {
                                         if (!EnemiesOnScreen[i].superEnemy)
                                         {
-                                            particleEmit(EnemiesOnScreen[i].rect.Center.X, EnemiesOnScreen[i].rect.Center.Y, Engine.sprParticleNumbers[random.Next(2)], Color.Chartreuse, (int)((EnemiesOnScreen[i].rect.Width + EnemiesOnScreen[i].rect.Height) / 2), random.Next(15, 30), 1, 0, 360, 0.5f, 1f, 0f, false, 0f, true);
+                                            particleEmit(EnemiesOnScreen[i].rect.Center.X, EnemiesOnScreen[i].rect.Center.Y, Engine.sprParticleNumbers[random.Next(2)], Color.Chartreuse, (EnemiesOnScreen[i].rect.Width + EnemiesOnScreen[i].rect.Height) / 2, random.Next(15, 30), 1, 0, 360, 0.5f, 1f, 0f, false, 0f, true);
                                         }
                                         else
                                         {
-                                            particleEmit(EnemiesOnScreen[i].rect.Center.X, EnemiesOnScreen[i].rect.Center.Y, Engine.sprParticleNumbers[random.Next(2)], superVirusColor, (int)((EnemiesOnScreen[i].rect.Width + EnemiesOnScreen[i].rect.Height) / 2), random.Next(15, 30), 1, 0, 360, 0.5f, 1f, 0f, false, 0f, true);
+                                            particleEmit(EnemiesOnScreen[i].rect.Center.X, EnemiesOnScreen[i].rect.Center.Y, Engine.sprParticleNumbers[random.Next(2)], superVirusColor, (EnemiesOnScreen[i].rect.Width + EnemiesOnScreen[i].rect.Height) / 2, random.Next(15, 30), 1, 0, 360, 0.5f, 1f, 0f, false, 0f, true);
                                         }
                                     }
                                     if (EnemiesOnScreen[i].fired)
@@ -2671,8 +2667,7 @@ namespace Plague
                                         }
                                         for (int j = 0; j < b.enemyMat.Count; j++)
                                         {
-                                            Enemy.mat enemyMaterial = b.enemyMat[j];
-                                            switch (enemyMaterial)
+                                            switch (b.enemyMat[j])
                                             {
                                                 case Enemy.mat.organic:
                                                     for (int k = 0; k < 2; k++)
@@ -2776,11 +2771,10 @@ namespace Plague
                                 {
                                     if (!EnemiesOnScreen[i].alive)
                                     {
-                                        Enemy.mat enMat = EnemiesOnScreen[i].material;
-                                        switch (enMat)
+                                        switch (EnemiesOnScreen[i].material)
                                         {
                                             case Enemy.mat.mechanical:
-                                                PlaySound(sndRocket, EnemiesOnScreen[i].rect.Center.X, 0.9f + (float)(EnemiesOnScreen[i].maxHP) / 150f, (float)(EnemiesOnScreen[i].maxHP) / -200 - 0.1f + (float)(random.NextDouble() * 0.4f));
+                                                PlaySound(sndRocket, EnemiesOnScreen[i].rect.Center.X, 0.9f + EnemiesOnScreen[i].maxHP / 150f, EnemiesOnScreen[i].maxHP / -200 - 0.1f + (float)(random.NextDouble() * 0.4f));
                                                 for (int j = 0; j < (EnemiesOnScreen[i].rect.Width + EnemiesOnScreen[i].rect.Height) / 6; j++)
                                                 {
                                                     particleEmit((float)EnemiesOnScreen[i].rect.Center.X, (float)EnemiesOnScreen[i].rect.Center.Y,
@@ -2810,7 +2804,7 @@ namespace Plague
                                                 }
                                                 break;
                                             case Enemy.mat.virus:
-                                                PlaySound(sndVirusDeath[random.Next(sndVirusDeath.Length)], EnemiesOnScreen[i].rect.Center.X, 0.3f + (float)(EnemiesOnScreen[i].maxHP) / 150f, (float)(EnemiesOnScreen[i].maxHP) / -200 - 0.1f + (float)(random.NextDouble() * 0.25));
+                                                PlaySound(sndVirusDeath[random.Next(sndVirusDeath.Length)], EnemiesOnScreen[i].rect.Center.X, 0.3f + EnemiesOnScreen[i].maxHP / 150f, EnemiesOnScreen[i].maxHP / -200 - 0.1f + (float)(random.NextDouble() * 0.25));
                                                 for (int j = 0; j < (EnemiesOnScreen[i].rect.Width + EnemiesOnScreen[i].rect.Height) / 6; j++)
                                                 {
                                                     particleEmit((float)EnemiesOnScreen[i].rect.Center.X, (float)EnemiesOnScreen[i].rect.Center.Y,
@@ -3355,8 +3349,7 @@ namespace Plague
                                         }
                                         else
                                         {
-                                            Texture2D texture = weaponTextures[ID];
-                                            weaponPickupList.Add(new WeaponPickup(texture, screenRect.X + 96 + random.Next(1024), screenRect.Y - 64, ID, Engine.maxAmmo[ID]));
+                                            weaponPickupList.Add(new WeaponPickup(weaponTextures[ID], screenRect.X + 96 + random.Next(1024), screenRect.Y - 64, ID, Engine.maxAmmo[ID]));
                                         }
                                     }
                                 }
