@@ -21,7 +21,7 @@ namespace LevelEngine
         Vector2[] extemePosition = new Vector2[2];
         private float?[] positionsX = new float?[4];
         private float?[] positionsY = new float?[4];
-        Vector2 prevXDist = new Vector2(0.7f);
+        Vector2 prevDist = new Vector2(0.7f);
         public float minZoom;
         public float maxZoom;
         public int shakeIntensity;
@@ -72,16 +72,16 @@ namespace LevelEngine
             Focus.X = P1.X + MathHelper.Distance(P1.X, P2.X) / 2;
             Focus.Y = P1.Y + MathHelper.Distance(P1.Y, P2.Y) / 2;
 
-            zoomTemp.X = prevXDist.X != MathHelper.Distance(P1.X, P2.X) ? 
+            zoomTemp.X = prevDist.X != MathHelper.Distance(P1.X, P2.X) ? 
                 screenWidth/2.5f  / MathHelper.Distance(P1.X, P2.X) / zoomScale : prevZoomTemp.X;
             
-            zoomTemp.Y = prevXDist.Y != MathHelper.Distance(P1.Y, P2.Y) ? 
+            zoomTemp.Y = prevDist.Y != MathHelper.Distance(P1.Y, P2.Y) ? 
                 screenHeight/2.5f / MathHelper.Distance(P1.Y, P2.Y) / zoomScale : prevZoomTemp.Y;
 
             zoomScale = MathHelper.Clamp(Math.Min(zoomTemp.X, zoomTemp.Y), (minZoom + zoomVel*zoomVel/zoomAccel/2), (maxZoom - zoomVel * zoomVel / zoomAccel / 2));
 
-            prevXDist.X = MathHelper.Distance(P1.X, P2.X);
-            prevXDist.Y = MathHelper.Distance(P1.Y, P2.Y);
+            prevDist.X = MathHelper.Distance(P1.X, P2.X);
+            prevDist.Y = MathHelper.Distance(P1.Y, P2.Y);
             prevZoomTemp = zoomTemp;
         }
 

@@ -268,8 +268,8 @@ namespace LevelEngine
                 boundingBox.Max.X = enemy.rect.Right;
                 boundingBox.Max.Y = enemy.rect.Bottom;
 
-                float? var = ray.Intersects(boundingBox);
-                if (var > shortestDist && var != null) { enemies.Remove(enemy); return true; }
+                float? distance = ray.Intersects(boundingBox);
+                if (distance > shortestDist && distance != null) { enemies.Remove(enemy); return true; }
                 return false;
             }
             else

@@ -682,10 +682,10 @@ namespace LevelEngine
                 else if (wallList[i] is WallPickup)
                 {
                     WallPickup pickup = (WallPickup)wallList[i];
-                    bool skipT = false;
+                    bool heldByThisPlayer = false;
                     if (pickup.player == this)
-                        skipT = true;
-                    if (pickup.OnGround && !pickup.stuckPlayers.Contains(this) && !skipT)
+                        heldByThisPlayer = true;
+                    if (pickup.OnGround && !pickup.stuckPlayers.Contains(this) && !heldByThisPlayer)
                     {
 
                         //Side collision

@@ -124,7 +124,7 @@ namespace LevelEngine
             }
             altCheckPos = position;
             altitude = -1;
-            bool keepGoing = false; //break the loop.
+            bool groundFound = false; //break the loop.
             do
             {
                 altCheckPos.Y += 1;
@@ -133,11 +133,11 @@ namespace LevelEngine
                 {
                     if (wallList[i].rect.Contains((int)altCheckPos.X, (int)altCheckPos.Y))
                     {
-                        keepGoing = true;
+                        groundFound = true;
                         break;
                     }
                 }
-            } while (!keepGoing && altitude <= preferredAltitude + 5);
+            } while (!groundFound && altitude <= preferredAltitude + 5);
             if (altitude < preferredAltitude)
             {
                 velocity.Y = Math.Max(-2, altitude - preferredAltitude);
@@ -172,16 +172,16 @@ namespace LevelEngine
             //random chance that a turret shoots
             if (Enemy.random.Next(20) == 0)
             {
-                int x, y; bool tryAgain = false;
+                int x, y; bool foundAlive = false;
                 do
                 {
                     x = Enemy.random.Next(segments.GetUpperBound(0) + 1);
                     y = Enemy.random.Next(segments.GetUpperBound(1) + 1);
                     if (segments[x, y].alive)
                     {
-                        tryAgain = true;
+                        foundAlive = true;
                     }
-                } while (!tryAgain);
+                } while (!foundAlive);
                 switch (type.Name)
                 {
                     case "RTypeLight":
@@ -234,16 +234,16 @@ namespace LevelEngine
                     }
                     if (timer[0] <= 0)
                     {
-                        bool exit = false;
+                        bool anyOnScreen = false;
                         for (int j = 0; j <= segments.GetUpperBound(1); j++)
                         {
                             if (segments[0, j].alive && segments[0, j].rect.Intersects(Engine.ScreenRect))
                             {
-                                exit = true;
+                                anyOnScreen = true;
                                 break;
                             }
                         }
-                        if(!exit)
+                        if(!anyOnScreen)
                         {
                             alive = false;
                         }

@@ -13,11 +13,11 @@ namespace LevelEngine
 
         bool spawnLeft;
 
-        public TeleportTile(Texture2D anim, int X, int Y, bool spawnLeft)
+        public TeleportTile(Texture2D texture, int X, int Y, bool spawnLeft)
         {
             rect = new Rectangle(X, Y, 64, 128);
             this.spawnLeft = spawnLeft;
-            this.texture = anim;
+            this.texture = texture;
             position.X = X + 32;
             position.Y = Y + 32;
             this.anim.FramesPerSecond = 60;

@@ -271,12 +271,12 @@ namespace LevelEngine
             {
                 if (closestPlayer == null)
                 {
-                    float player = float.MaxValue;
+                    float closestDistance = float.MaxValue;
                     for (int i = 0; i < playerList.Count; i++)
                     {
-                        if (Vector2.Distance(this.Center, playerList[i].Center) < player)
+                        if (Vector2.Distance(this.Center, playerList[i].Center) < closestDistance)
                         {
-                            player = Vector2.Distance(this.Center, playerList[i].Center);
+                            closestDistance = Vector2.Distance(this.Center, playerList[i].Center);
                             closestPlayer = playerList[i];
                         }
                     }

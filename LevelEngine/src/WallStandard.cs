@@ -17,7 +17,7 @@ namespace LevelEngine
         bool moveLeft = true;
 
         public bool elevator;
-        float yTop;
+        float stopSpacing;
         float yBottom;
         int atStop = 0;
         int stopCount = 0;
@@ -61,7 +61,7 @@ namespace LevelEngine
             playerDetectRect = new Rectangle(rect.X + 96, rect.Y - 1, rect.Width - 192, 10);
             elevator = true;
             this.stopCount = stopCount;
-            yTop = distBetweenStops * 64;
+            stopSpacing = distBetweenStops * 64;
             this.yBottom = yBottom * 64;
             
         }
@@ -120,12 +120,12 @@ namespace LevelEngine
                 }
                 else
                 {
-                    if (position.Y - 0.64f * 54 <= yBottom - atStop * yTop)
+                    if (position.Y - 0.64f * 54 <= yBottom - atStop * stopSpacing)
                     {
                         velocity.Y += 0.64f;
                         if (velocity.Y == 0)
                         {
-                            position.Y = yBottom - atStop * yTop;
+                            position.Y = yBottom - atStop * stopSpacing;
                             timer = 120;
                             moving = false;
                         }
