@@ -15,7 +15,7 @@ namespace Plague
     /// </summary>
     public partial class Game1 : Game
     {
-        #region Puzzle Methods
+        #region Character Select
 
         private void CharSelect()
         {
@@ -30,11 +30,11 @@ namespace Plague
                         if (WasPressed(whichController, Buttons.LeftThumbstickRight, keys[1, whichController]) 
                             || WasButtonPressed(whichController, Buttons.DPadRight))
                         {
-                            bool loopagain = false;
+                            bool highlightFree = false;
 
                             do
                             {
-                                loopagain = true;
+                                highlightFree = true;
                                 buttonHighlighted[whichController]++;
 
                                 if (buttonHighlighted[whichController] < 0)
@@ -52,12 +52,12 @@ namespace Plague
                                     {
                                         if (charSelected[otherController] == buttonHighlighted[whichController])
                                         {
-                                            loopagain = false;
+                                            highlightFree = false;
                                         }
                                     }
                                 }
                             }
-                            while (!loopagain);
+                            while (!highlightFree);
 
                             if (this.State == Game1.GameState.CharacterSelect)
                             {
@@ -67,11 +67,11 @@ namespace Plague
                         else if (WasPressed(whichController, Buttons.LeftThumbstickLeft, keys[0, whichController]) 
                             || WasButtonPressed(whichController, Buttons.DPadLeft))
                         {
-                            bool loopagain = false;
+                            bool highlightFree = false;
 
                             do
                             {
-                                loopagain = true;
+                                highlightFree = true;
                                 buttonHighlighted[whichController]--;
 
                                 if (buttonHighlighted[whichController] < 0)
@@ -89,12 +89,12 @@ namespace Plague
                                     {
                                         if (charSelected[otherController] == buttonHighlighted[whichController])
                                         {
-                                            loopagain = false;
+                                            highlightFree = false;
                                         }
                                     }
                                 }
                             }
-                            while (!loopagain);
+                            while (!highlightFree);
 
                             if (this.State == Game1.GameState.CharacterSelect)
                             {
@@ -109,11 +109,11 @@ namespace Plague
                             {
                                 if (j != whichController && this.buttonHighlighted[j] == this.charSelected[whichController])
                                 {
-                                    bool loopagain = false;
+                                    bool highlightFree = false;
 
                                     do
                                     {
-                                        loopagain = true;
+                                        highlightFree = true;
                                         this.buttonHighlighted[j]++;
 
                                         if (this.buttonHighlighted[j] < 0)
@@ -131,12 +131,12 @@ namespace Plague
                                             {
                                                 if (this.charSelected[k] == this.buttonHighlighted[j])
                                                 {
-                                                    loopagain = false;
+                                                    highlightFree = false;
                                                 }
                                             }
                                         }
                                     }
-                                    while (!loopagain);
+                                    while (!highlightFree);
                                 }
                             }
                             this.charJustSelectedTimer[whichController] = 7;
@@ -172,6 +172,6 @@ namespace Plague
             }
         }
 
-        #endregion Puzzle Methods
+        #endregion Character Select
     }
 }

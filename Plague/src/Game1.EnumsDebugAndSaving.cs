@@ -175,16 +175,16 @@ namespace Plague
                 while (time >= 3600)
                 {
                     time -= 3600;
-                    hours++;
-                }
-                while (hours >= 60)
-                {
-                    hours -= 60;
                     minutes++;
+                }
+                while (minutes >= 60)
+                {
+                    minutes -= 60;
+                    hours++;
                 }
 
                 float seconds = (float)System.Math.Round(time / 0.6f * 1) / 100;
-                DrawOutlineText(font, "Time alive = " + minutes + ":" + hours + ":" + seconds, debugPosX + debugPosY * 10, Color.White, Color.Black);
+                DrawOutlineText(font, "Time alive = " + hours + ":" + minutes + ":" + seconds, debugPosX + debugPosY * 10, Color.White, Color.Black);
             }
         }
 

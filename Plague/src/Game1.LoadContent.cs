@@ -38,19 +38,19 @@ namespace Plague
             player.refire[14] = 0;
             if (player.weaponEquip != 17 && !godMode) player.ammo--;
 
-            centipede New;
+            centipede newCentipede;
             if (ordnanceList.OfType<centipede>().Any(item => !item.alive))
             {
-                New = ordnanceList.OfType<centipede>().First(item => !item.alive);
-                New.Reset(sprCentipedeHead, sprCentipedeBody, player, damage[14]);
+                newCentipede = ordnanceList.OfType<centipede>().First(item => !item.alive);
+                newCentipede.Reset(sprCentipedeHead, sprCentipedeBody, player, damage[14]);
             }
             else
             {
-                New = new centipede(sprCentipedeHead, sprCentipedeBody, player, damage[14]);
-                ordnanceList.Add(New);
+                newCentipede = new centipede(sprCentipedeHead, sprCentipedeBody, player, damage[14]);
+                ordnanceList.Add(newCentipede);
             }
             player.statTracker.shotsFired += 11;
-            player.centipedeControlled = New;
+            player.centipedeControlled = newCentipede;
         }
 
         private void MagicGun(Player player)

@@ -265,9 +265,9 @@ namespace Plague
 			sndCharSelDoorClose = Content.Load<SoundEffect>("Sounds/SFX/CharSelDoorClose");
 		}
 
-		public bool WasPressed(int playerIndex, Buttons button, Keys keys)
+		public bool WasPressed(int playerIndex, Buttons button, Keys key)
 		{
-			if (input.ButtonHandler.WasButtonPressed(playerIndex, button) || input.KeyboardState.WasKeyPressed(keys))
+			if (input.ButtonHandler.WasButtonPressed(playerIndex, button) || input.KeyboardState.WasKeyPressed(key))
 				return true;
 			else
 				return false;
@@ -281,9 +281,9 @@ namespace Plague
 				return false;
 		}
 
-		public bool WasKeyPressed(int playerIndex, Keys keys)
+		public bool WasKeyPressed(int playerIndex, Keys key)
 		{
-			if (input.KeyboardState.WasKeyPressed(keys))
+			if (input.KeyboardState.WasKeyPressed(key))
 				return true;
 			else
 				return false;

@@ -612,67 +612,67 @@ namespace Plague
                 }
             }
 
-            IEnumerable<WallStandard> enumerable = Enumerable.Where(wallGrid.OfType<WallStandard>(), (WallStandard item) => !item.jumpThrough && !item.breakable && !item.lemming);
-            foreach (WallStandard item3 in enumerable)
+            IEnumerable<WallStandard> mergeableWalls = Enumerable.Where(wallGrid.OfType<WallStandard>(), (WallStandard item) => !item.jumpThrough && !item.breakable && !item.lemming);
+            foreach (WallStandard wall in mergeableWalls)
             {
-                for (int i = 1; i < tileSheetLayer.Width - 1 - item3.cellX; i++)
+                for (int i = 1; i < tileSheetLayer.Width - 1 - wall.cellX; i++)
                 {
-                    WallStandard wallStandard2 = wallGrid[item3.cellX + i, item3.cellY];
-                    if (wallStandard2 == null || wallStandard2.breakable || wallStandard2.jumpThrough || wallStandard2.lemming)
+                    WallStandard neighbour = wallGrid[wall.cellX + i, wall.cellY];
+                    if (neighbour == null || neighbour.breakable || neighbour.jumpThrough || neighbour.lemming)
                     {
                         break;
                     }
 
-                    item3.rect.Width += wallStandard2.rect.Width;
-                    wallGrid[item3.cellX + i, item3.cellY] = null;
+                    wall.rect.Width += neighbour.rect.Width;
+                    wallGrid[wall.cellX + i, wall.cellY] = null;
                 }
             }
 
-            enumerable = Enumerable.Where(wallGrid.OfType<WallStandard>(), (WallStandard item) => !item.jumpThrough && !item.breakable && !item.lemming);
-            foreach (WallStandard item4 in enumerable)
+            mergeableWalls = Enumerable.Where(wallGrid.OfType<WallStandard>(), (WallStandard item) => !item.jumpThrough && !item.breakable && !item.lemming);
+            foreach (WallStandard wall in mergeableWalls)
             {
-                for (int j = 1; j < tileSheetLayer.Height - 1 - item4.cellY; j++)
+                for (int j = 1; j < tileSheetLayer.Height - 1 - wall.cellY; j++)
                 {
-                    WallStandard wallStandard3 = wallGrid[item4.cellX, item4.cellY + j];
-                    if (wallStandard3 == null || item4.rect.Width != wallStandard3.rect.Width || wallStandard3.breakable || wallStandard3.jumpThrough || wallStandard3.lemming)
+                    WallStandard neighbour = wallGrid[wall.cellX, wall.cellY + j];
+                    if (neighbour == null || wall.rect.Width != neighbour.rect.Width || neighbour.breakable || neighbour.jumpThrough || neighbour.lemming)
                     {
                         break;
                     }
 
-                    item4.rect.Height += wallStandard3.rect.Height;
-                    wallGrid[item4.cellX, item4.cellY + j] = null;
+                    wall.rect.Height += neighbour.rect.Height;
+                    wallGrid[wall.cellX, wall.cellY + j] = null;
                 }
             }
 
-            enumerable = Enumerable.Where(wallGrid.OfType<WallStandard>(), (WallStandard item) => item.jumpThrough && item.shootThrough);
-            foreach (WallStandard item5 in enumerable)
+            mergeableWalls = Enumerable.Where(wallGrid.OfType<WallStandard>(), (WallStandard item) => item.jumpThrough && item.shootThrough);
+            foreach (WallStandard wall in mergeableWalls)
             {
-                for (int i = 1; i < tileSheetLayer.Width - 1 - item5.cellX; i++)
+                for (int i = 1; i < tileSheetLayer.Width - 1 - wall.cellX; i++)
                 {
-                    WallStandard wallStandard4 = wallGrid[item5.cellX + i, item5.cellY];
-                    if (wallStandard4 == null || !wallStandard4.jumpThrough || !wallStandard4.shootThrough)
+                    WallStandard neighbour = wallGrid[wall.cellX + i, wall.cellY];
+                    if (neighbour == null || !neighbour.jumpThrough || !neighbour.shootThrough)
                     {
                         break;
                     }
 
-                    item5.rect.Width += wallStandard4.rect.Width;
-                    wallGrid[item5.cellX + i, item5.cellY] = null;
+                    wall.rect.Width += neighbour.rect.Width;
+                    wallGrid[wall.cellX + i, wall.cellY] = null;
                 }
             }
 
-            IEnumerable<DamageOverTime> enumerable2 = Enumerable.Where(damageGrid.OfType<DamageOverTime>(), (DamageOverTime item) => item != null);
-            foreach (DamageOverTime item6 in enumerable2)
+            IEnumerable<DamageOverTime> damageTiles = Enumerable.Where(damageGrid.OfType<DamageOverTime>(), (DamageOverTime item) => item != null);
+            foreach (DamageOverTime tile in damageTiles)
             {
-                for (int i = 1; i < tileSheetLayer.Width - 1 - item6.cellX; i++)
+                for (int i = 1; i < tileSheetLayer.Width - 1 - tile.cellX; i++)
                 {
-                    DamageOverTime damageOverTime = damageGrid[item6.cellX + i, item6.cellY];
-                    if (damageOverTime == null)
+                    DamageOverTime neighbour = damageGrid[tile.cellX + i, tile.cellY];
+                    if (neighbour == null)
                     {
                         break;
                     }
 
-                    item6.rect.Width += damageOverTime.rect.Width;
-                    damageGrid[item6.cellX + i, item6.cellY] = null;
+                    tile.rect.Width += neighbour.rect.Width;
+                    damageGrid[tile.cellX + i, tile.cellY] = null;
                 }
             }
 
