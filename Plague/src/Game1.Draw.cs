@@ -345,7 +345,7 @@ namespace Plague
                             for (int i = 0; i < 7; i++)
                             {
                                 Texture2D sprLevelButton = btnLvls[
-                                    (int)MathHelper.Clamp(btnSelectedIndex - 3 + i, 0, btnLvls.Length - 1)];
+                                    MathHelper.Clamp(btnSelectedIndex - 3 + i, 0, btnLvls.Length - 1)];
                                 if (btnSelectedIndex - 3 + i >= 0 &&
                                     btnSelectedIndex - 3 + i <= btnLvls.Length - 1 &&
                                     btnSelectedIndex - 3 + i <= Engine.levelsUnlocked + 1 &&
@@ -377,7 +377,7 @@ namespace Plague
                             for (int i = 0; i < 7; i++)
                             {
                                 Texture2D sprLevelButton = btnLvlsPvP[
-                                    (int)MathHelper.Clamp(btnSelectedIndex - 3 + i, 0, btnLvlsPvP.Length - 1)];
+                                    MathHelper.Clamp(btnSelectedIndex - 3 + i, 0, btnLvlsPvP.Length - 1)];
                                 if (btnSelectedIndex - 3 + i < 0)
                                     sprLevelButton = btnLvlsPvP[btnSelectedIndex + btnLvlsPvP.Length - 3 + i];
                                 if (btnSelectedIndex - 3 + i > btnLvlsPvP.Length - 1)

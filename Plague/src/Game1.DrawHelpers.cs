@@ -442,7 +442,7 @@ namespace Plague
 
                     if (charSelected[i] > -1 && player != null)
                     {
-                        healthPercent = (float)player.HP / 100;
+                        healthPercent = player.HP / 100;
 
                         if (player.weaponEquip == 1 && (Engine.PvP || Engine.difficulty == 2))
                             ammoRect.Width = (int)((float)player.weaponHeat / 100 * HUDammo.Width);

@@ -25,8 +25,7 @@ namespace Plague
                 ordnanceList.OfType<asteriodShot>().First(item => !item.alive).Reset(player, damage[13]);
             else
             {
-                asteriodShot New = new asteriodShot(sprAsteroid96, player, damage[13]);
-                ordnanceList.Add(New);
+                ordnanceList.Add(new asteriodShot(sprAsteroid96, player, damage[13]));
             }
             PlaySound(sndAsteroidGun, player.bulletStart.X, 0.5f * weaponSoundCoeff, ((float)random.NextDouble() / 10) - 0.05f);
             player.statTracker.shotsFired += 1;
@@ -62,8 +61,7 @@ namespace Plague
                 ordnanceList.OfType<MagicBullet>().First(item => !item.alive).Reset(alphaGradient, player, (float)player.angle, 32, damage[15]);
             else
             {
-                MagicBullet New = new MagicBullet(alphaGradient, player, (float)player.angle, 32, damage[15]);
-                ordnanceList.Add(New);
+                ordnanceList.Add(new MagicBullet(alphaGradient, player, (float)player.angle, 32, damage[15]));
             }
             PlaySound(sndMagicGun, player.bulletStart.X, 0.45f * weaponSoundCoeff, ((float)random.NextDouble() / 10));
             player.statTracker.shotsFired += 1;
@@ -79,8 +77,7 @@ namespace Plague
                 ordnanceList.OfType<BlackHole>().First(item => !item.alive).Reset(sprPortal, player);
             else
             {
-                BlackHole New = new BlackHole(sprPortal, player);
-                ordnanceList.Add(New);
+                ordnanceList.Add(new BlackHole(sprPortal, player));
             }
             PlaySound(sndPortalGun, player.bulletStart.X, 1f * weaponSoundCoeff, 0f);
             player.statTracker.shotsFired += 1;
@@ -404,8 +401,7 @@ namespace Plague
 
         private Texture2D LoadTexture(string textureString)
         {
-            string set = textureString;
-            switch (set)
+            switch (textureString)
             {
                 case ("animVirusA"):
                     return ContentDisposable.Load<Texture2D>("Sprites\\Enemies\\Viruses\\VirusA");

@@ -36,8 +36,7 @@ namespace Plague
             {
                 for (int i = 0; i < tileSheetLayer.Height; i++)
                 {
-                    int num = tileSheetLayer.map[i, j];
-                    switch (num)
+                    switch (tileSheetLayer.map[i, j])
                     {
                         case -513:
                             wallStandard = new WallStandard(new Vector2(j, i));
