@@ -352,7 +352,7 @@ namespace Plague
                                     btnSelectedIndex - 3 + i <= 12)
                                 {
                                     if (btnSelectedIndex - 3 + i > Engine.levelsUnlocked)
-                                        sprLevelButton = btnLvls[13];
+                                        sprLevelButton = btnLvls[(int)LevelSelectButton.levels.Locked];
                                     spriteBatch.Draw(sprLevelButton,
                                         lvlSelDefPos + (Vector2.UnitX * 224 * (-3 + i)) + btnLvlsOffset,
                                         null, Color.White, 0f, Vector2.One * 110 + Vector2.UnitY * 110, MathHelper.SmoothStep(0f, 1, (Math.Max((lvlSelDefPos.X - Math.Abs(224 * (-3 + i) + btnLvlsOffset.X)) / (640f), 0))), SpriteEffects.None, 0f);

@@ -353,7 +353,7 @@ namespace Plague {
 				case 10:
 					dialogScenes.Add(loadDialog("Scripts/4-1", dialogScenePositions[0]));
 					warpToBoss = new Vector2(26841f, 1920f);
-					levelBoss = new BossRat(LoadTexture("animRatBoss"), LoadTexture("animRatSlice"), sprRocket, 28633, maxParticles, 1700);
+					levelBoss = new BossRat(LoadTexture("animRatBoss"), LoadTexture("animRatSlice"), sprRocket, 28633, 2048, 1700);
 					levelBoss.deathDialog = loadDialog("Scripts/4-1 Boss Outro", Vector2.Zero);
 					screenLocks.Add(new ScreenLock(new Rectangle(27840, 1792, 0, 0), new Rectangle(27008, 1408, 0, 768), levelBoss, loadDialog("Scripts/4-1 Boss Intro", Vector2.Zero), 0.595f, 0.595f));
 					wallList.Add(new SecretAreaObject(ContentDisposable.Load<Texture2D>("Sprites/LevelSpecific/fin1_sct_1"), new Vector2(20992f, 1152f), new Vector2(192f, 320f), -Vector2.One * 64f));

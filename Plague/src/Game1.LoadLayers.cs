@@ -56,7 +56,7 @@ namespace Plague {
                         sprBreakableBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\tut_pickup");
                         sprPickupBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\tut_pickup");
 
-                        btnLvls[0] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlTut");
+                        btnLvls[(int)LevelSelectButton.levels.Tutorial] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlTut");
                         bkgStatic = ContentDisposable.Load<Texture2D>("Backgrounds\\bkg_Tut_Man_TechBackgroundStatic");
                         bkgRectStatic.Width = bkgStatic.Width;
                         bkgRectStatic.Height = bkgStatic.Height;
@@ -93,7 +93,7 @@ namespace Plague {
                         sprBreakableBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\plt_breakable");
                         sprPickupBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\plt_pickup");
 
-                        btnLvls[1] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlPlt01");
+                        btnLvls[(int)LevelSelectButton.levels.Plateau01] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlPlt01");
                         bkgStatic = ContentDisposable.Load<Texture2D>("Backgrounds\\bkg_plt_backgroundStatic");
                         bkgRectStatic.Width = bkgStatic.Width;
                         bkgRectStatic.Height = bkgStatic.Height;
@@ -122,7 +122,7 @@ namespace Plague {
                         sprBreakableBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\plt_breakable");
                         sprPickupBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\plt_pickup");
 
-                        btnLvls[2] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlPlt02");
+                        btnLvls[(int)LevelSelectButton.levels.Plateau02] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlPlt02");
                         bkgStatic = ContentDisposable.Load<Texture2D>("Backgrounds\\bkg_plt_backgroundStatic");
                         bkgRectStatic.Width = bkgStatic.Width;
                         bkgRectStatic.Height = bkgStatic.Height;
@@ -151,7 +151,7 @@ namespace Plague {
                         sprBreakableBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\plt_breakable");
                         sprPickupBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\plt_pickup");
 
-                        btnLvls[3] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlPlt03");
+                        btnLvls[(int)LevelSelectButton.levels.Plateau03] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlPlt03");
                         bkgStatic = ContentDisposable.Load<Texture2D>("Backgrounds\\bkg_plt_backgroundStatic");
                         bkgRectStatic.Width = bkgStatic.Width;
                         bkgRectStatic.Height = bkgStatic.Height;
@@ -184,7 +184,7 @@ namespace Plague {
                         sprBreakableBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\sho_breakable");
                         sprPickupBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\sho_pickup");
 
-                        btnLvls[4] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlSho01");
+                        btnLvls[(int)LevelSelectButton.levels.Shore01] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlSho01");
                         bkgStatic = ContentDisposable.Load<Texture2D>("Backgrounds\\bkg_sho_war_static");
                         bkgRectStatic.Width = bkgStatic.Width;
                         bkgRectStatic.Height = bkgStatic.Height;
@@ -215,7 +215,7 @@ namespace Plague {
                         sprBreakableBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\sho_breakable");
                         sprPickupBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\sho_pickup");
 
-                        btnLvls[5] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlSho02");
+                        btnLvls[(int)LevelSelectButton.levels.Shore02] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlSho02");
                         bkgStatic = ContentDisposable.Load<Texture2D>("Backgrounds\\bkg_sho_spaceStatic");
                         bkgRectStatic.Width = bkgStatic.Width;
                         bkgRectStatic.Height = bkgStatic.Height;
@@ -248,7 +248,7 @@ namespace Plague {
                         sprBreakableBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\sho_breakable");
                         sprPickupBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\sho_pickup");
 
-                        btnLvls[6] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlSho03");
+                        btnLvls[(int)LevelSelectButton.levels.Shore03] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlSho03");
                         bkgStatic = ContentDisposable.Load<Texture2D>("Backgrounds\\bkg_sho_red_spaceStatic");
                         bkgRectStatic.Width = bkgStatic.Width;
                         bkgRectStatic.Height = bkgStatic.Height;
@@ -281,7 +281,7 @@ namespace Plague {
                         sprBreakableBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\rpg_breakable");
                         sprPickupBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\rpg_pickup");
 
-                        btnLvls[7] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlRpg01");
+                        btnLvls[(int)LevelSelectButton.levels.RPGVillage01] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlRpg01");
                         bkgStatic = ContentDisposable.Load<Texture2D>("Backgrounds\\bkg_rpg_forest_static");
                         bkgRectStatic.Width = bkgStatic.Width;
                         bkgRectStatic.Height = bkgStatic.Height;
@@ -309,7 +309,7 @@ namespace Plague {
                         sprBreakableBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\rpg_breakable");
                         sprPickupBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\rpg_pickup");
 
-                        btnLvls[8] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlRpg02");
+                        btnLvls[(int)LevelSelectButton.levels.RPGVillage02] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlRpg02");
                         bkgStatic = ContentDisposable.Load<Texture2D>("Backgrounds\\bkg_rpg_forest_static_night");
                         bkgRectStatic.Width = bkgStatic.Width;
                         bkgRectStatic.Height = bkgStatic.Height;
@@ -339,7 +339,7 @@ namespace Plague {
                         sprBreakableBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\rpg_breakable");
                         sprPickupBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\rpg_pickup");
 
-                        btnLvls[9] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlRpg03");
+                        btnLvls[(int)LevelSelectButton.levels.RPGVillage03] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlRpg03");
                         bkgStatic = ContentDisposable.Load<Texture2D>("Backgrounds\\bkg_rpg_sky_static");
                         bkgRectStatic.Width = bkgStatic.Width;
                         bkgRectStatic.Height = bkgStatic.Height;
@@ -379,7 +379,7 @@ namespace Plague {
                         sprBreakableBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\rpg_breakable");
                         sprPickupBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\rpg_pickup");
 
-                        btnLvls[10] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlFin01");
+                        btnLvls[(int)LevelSelectButton.levels.End01] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlFin01");
                         bkgStatic = ContentDisposable.Load<Texture2D>("Backgrounds\\bkg_fin1_static");
                         bkgRectStatic.Width = bkgStatic.Width;
                         bkgRectStatic.Height = bkgStatic.Height;
@@ -423,7 +423,7 @@ namespace Plague {
                         sprBreakableBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\rpg_breakable");
                         sprPickupBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\rpg_pickup");
 
-                        btnLvls[11] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlFin02");
+                        btnLvls[(int)LevelSelectButton.levels.End02] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlFin02");
                         bkgStatic = ContentDisposable.Load<Texture2D>("Backgrounds\\bkg_fin2_static");
                         bkgRectStatic.Width = bkgStatic.Width;
                         bkgRectStatic.Height = bkgStatic.Height;
@@ -465,7 +465,7 @@ namespace Plague {
                         sprBreakableBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\rpg_breakable");
                         sprPickupBlock = ContentDisposable.Load<Texture2D>("Sprites\\LevelSpecific\\rpg_pickup");
 
-                        btnLvls[12] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlFin03");
+                        btnLvls[(int)LevelSelectButton.levels.End03] = ContentDisposable.Load<Texture2D>("Interface/LevelSelect/btnLvlFin03");
                         bkgStatic = ContentDisposable.Load<Texture2D>("Backgrounds\\bkg_fin2_static");
                         bkgRectStatic.Width = bkgStatic.Width;
                         bkgRectStatic.Height = bkgStatic.Height;

@@ -50,7 +50,7 @@ namespace Plague
         private List<ReverseParticle> RevParticles = new List<ReverseParticle>();
 
         //Particle pool
-        private Particle[] particles = new Particle[2048];
+        private Particle[] particles = new Particle[maxParticles];
 
         //Pyrotechnics
         private List<LevelEngine.Fireworks> fireworkList = new List<LevelEngine.Fireworks>();
