@@ -392,8 +392,7 @@ namespace LevelEngine
                                 {
                                     shotsLeft--;
                                     Enemy e = null;
-                                    int val = random.Next(enemySpriteSheets.Length);
-                                    switch(val)
+                                    switch(random.Next(enemySpriteSheets.Length))
                                     {
                                         case 0:
                                             e = new VirusFlying(enemySpriteSheets[0], virusLaser, weakPoints[0].Center.X + 15, weakPoints[0].Y - 53);
@@ -523,7 +522,7 @@ namespace LevelEngine
                         {
                             if (laserChargeScale < 3)
                             {
-                                camera.ScreenShake((int)Math.Abs(stateTimer / 8));
+                                camera.ScreenShake(Math.Abs(stateTimer / 8));
                                 laserChargeScale += 0.025f + (maxHP - HP) / maxHP * 0.025f;
                                 if (laserChargeScale >= 3)
                                     shotsLeft = 30 + (int)(HP / maxHP * 30);
@@ -557,7 +556,7 @@ namespace LevelEngine
                         {
                             if (laserChargeScale < 6)
                             {
-                                camera.ScreenShake((int)Math.Abs(stateTimer / 4));
+                                camera.ScreenShake(Math.Abs(stateTimer / 4));
                                 laserChargeScale += 0.03333f;
                                 if (laserChargeScale >= 6)
                                     shotsLeft = 90 + (int)(HP / maxHP * 90);

@@ -245,7 +245,7 @@ namespace LevelEngine
                             {
                                 if (!melee.playersHit.Contains(playerList[i]) && playerList[i].respawnTimer == 0 && melee.rect.Intersects(playerList[i].rect))
                                 {
-                                    playerList[i].Damage((float)melee.damage);
+                                    playerList[i].Damage(melee.damage);
                                     melee.playersHit.Add(playerList[i]);
                                     double angle = Math.Atan2(playerList[i].rect.Center.Y - position.Y + 14, playerList[i].rect.Center.X - position.X - deathOrigin.X);
                                     playerList[i].velocity.X = (float)Math.Cos(angle) * 35;
@@ -261,7 +261,7 @@ namespace LevelEngine
                             else
                             {
                                 melee.rect.X = (rightFacing ? weakPoints[0].Right : weakPoints[0].Left) - 64;
-                                melee.rect.Y = (int)weakPoints[0].Y;
+                                melee.rect.Y = weakPoints[0].Y;
                             }
                         }
                         if (currentAnim.CurrentFrame == 5)
@@ -333,7 +333,7 @@ namespace LevelEngine
                         {
                             if (!melee.playersHit.Contains(playerList[i]) && playerList[i].respawnTimer == 0 && melee.rect.Intersects(playerList[i].rect))
                             {
-                                playerList[i].Damage((float)melee.damage);
+                                playerList[i].Damage(melee.damage);
                                 melee.playersHit.Add(playerList[i]);
                                 double angle = Math.Atan2(playerList[i].rect.Center.Y - position.Y, playerList[i].rect.Center.X - position.X - deathOrigin.X);
                                 playerList[i].velocity.X = (float)Math.Cos(angle) * 27;

@@ -225,8 +225,7 @@ namespace LevelEngine
                     {
                         weakPoints[0].X = (int)position.X - weakPoints[0].Width / 2 + ((rightFacing) ? 64 : -64);
                         weakPoints[0].Y = (int)position.Y - weakPoints[0].Height - 32;
-                        int frame = bodyAnim.CurrentFrame;
-                        if (frame == 4)
+                        if (bodyAnim.CurrentFrame == 4)
                         {
                             bodyAnim = animBodyFlying[1];
                             animBodyFlying[1].CurrentFrame = 0;
@@ -237,8 +236,7 @@ namespace LevelEngine
                     {
                         weakPoints[0].X = (int)position.X - weakPoints[0].Width / 2 + ((rightFacing) ? 64 : -64);
                         weakPoints[0].Y = (int)position.Y - weakPoints[0].Height - 96;
-                        int frame = bodyAnim.CurrentFrame;
-                        if (frame == 3)
+                        if (bodyAnim.CurrentFrame == 3)
                         {
                             bodyAnim = animBodyFlying[0];
                             animBodyFlying[0].CurrentFrame = 0;
@@ -631,9 +629,9 @@ namespace LevelEngine
                         rightFacing = (target.rect.Center.X > position.X);
                         if (throwTimer == 49)
                         {
-                            Ordnance o = new bullet(hatTexture, (rightFacing) ? position.X + 64 : position.X - 64, position.Y-110, (float)(Math.Atan2(target.Center.Y - (position.Y - 110), target.Center.X - position.X) * 180 / Math.PI), 24, 15, 0, 0.0f, 48);
+                            bullet o = new bullet(hatTexture, (rightFacing) ? position.X + 64 : position.X - 64, position.Y-110, (float)(Math.Atan2(target.Center.Y - (position.Y - 110), target.Center.X - position.X) * 180 / Math.PI), 24, 15, 0, 0.0f, 48);
                             ordnanceList.Add(o);
-                            ((bullet)o).centerOffset = new Vector2(78, 32);
+                            o.centerOffset = new Vector2(78, 32);
                             firedHat = true;
                         }
                         frameAnimation.CurrentFrame = 2;    

@@ -166,8 +166,8 @@ namespace LevelEngine
                 Position -= prevPos;
             }
 
-            Position.X = MathHelper.Clamp(Position.X, (float)screenWidth / zoomScale / 2, levelWidth - (float)screenWidth / zoomScale / 2 + 64);
-            Position.Y = MathHelper.Clamp(Position.Y, (float)screenHeight / zoomScale / 2, levelHeight - (float)screenHeight / zoomScale / 2 + 64);
+            Position.X = MathHelper.Clamp(Position.X, screenWidth / zoomScale / 2, levelWidth - screenWidth / zoomScale / 2 + 64);
+            Position.Y = MathHelper.Clamp(Position.Y, screenHeight / zoomScale / 2, levelHeight - screenHeight / zoomScale / 2 + 64);
         
             GetOrigin(screenCenter);
         }

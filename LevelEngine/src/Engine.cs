@@ -53,11 +53,11 @@ namespace LevelEngine
 
         public static Vector2 ConvertCellToPosition(Point point)
         {
-            return new Vector2((int)(point.X * TileWidth), (int)(point.Y * TileHeight));
+            return new Vector2(point.X * TileWidth, point.Y * TileHeight);
         }
         public static Vector2 ConvertCellToPosition(int X, int Y)
         {
-            return new Vector2((int)(X * TileWidth), (int)(Y * TileHeight));
+            return new Vector2(X * TileWidth, Y * TileHeight);
         }
 
         /// <summary>

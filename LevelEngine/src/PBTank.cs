@@ -111,7 +111,7 @@ namespace LevelEngine
             {
                 collisionAtPoint[i] = false;
             }
-            int distToStop = (int)Math.Abs((int)((velocity.X * velocity.X) / (acceleration * 2)));
+            int distToStop = Math.Abs((int)((velocity.X * velocity.X) / (acceleration * 2)));
             Point pos = new Point((int)(position.X + velocity.X), (int)(position.Y + rect.Height + 1));
             groundCheckPoints[0].Y = pos.Y;
             groundCheckPoints[1].Y = pos.Y - 2;

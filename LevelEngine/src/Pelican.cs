@@ -58,7 +58,7 @@ namespace LevelEngine
 
                 pointAngle = (rightFacing) ? 0 : -180;
 
-                bullet b = new bullet(texture, Center.X, Center.Y + 8, pointAngle - 3 + random.Next(6), 2, damage, 0, 1f, (int)Engine.CELL_WIDTH / 4);
+                bullet b = new bullet(texture, Center.X, Center.Y + 8, pointAngle - 3 + random.Next(6), 2, damage, 0, 1f, Engine.CELL_WIDTH / 4);
                 b.centerOffset.X = 40;
                 b.centerOffset.Y = 22;
                 b.explodeImpact = true;

@@ -185,16 +185,13 @@ namespace LevelEngine
                 switch (type.Name)
                 {
                     case "RTypeLight":
-                        RTypeLight seg1 = (RTypeLight)segments[x, y];
-                        seg1.shoot = true;
+                        ((RTypeLight)segments[x, y]).shoot = true;
                         break;
                     case "RTypeMed":
-                        RTypeMed seg2 = (RTypeMed)segments[x, y];
-                        seg2.shoot = true;
+                        ((RTypeMed)segments[x, y]).shoot = true;
                         break;
                     case "RTypeHeavy":
-                        RTypeHeavy seg3 = (RTypeHeavy)segments[x, y];
-                        seg3.shoot = true;
+                        ((RTypeHeavy)segments[x, y]).shoot = true;
                         break;
                 }
             }

@@ -42,7 +42,7 @@ namespace LevelEngine
             for (int i = 0; i < 3; i++)
             {
                 b = new bullet(ordnanceTextures[0], Center.X + (rightFacing ? 24 : -24), Center.Y,
-                    (rightFacing ? -15 : -195) + i * 15, 24 + random.Next(4), damage, 0, 0f, (int)Engine.CELL_WIDTH / 10);
+                    (rightFacing ? -15 : -195) + i * 15, 24 + random.Next(4), damage, 0, 0f, Engine.CELL_WIDTH / 10);
                 b.centerOffset.Y = 6;
                 b.centerOffset.X = 60;
                 b.origin = Ordnance.Origin.enemy;

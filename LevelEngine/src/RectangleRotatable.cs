@@ -91,8 +91,7 @@ namespace LevelEngine
                 LRcalc = Vector2.Dot(rect.LR, proj[i]);
                 LLcalc = Vector2.Dot(rect.LL, proj[i]);
                 minMaxRect = CalcMinMax(URcalc, ULcalc, LRcalc, LLcalc);
-                bool axisCols = AxisCollides(minMaxThis.X, minMaxRect.X, minMaxThis.Y, minMaxRect.Y);
-                if (!axisCols)
+                if (!AxisCollides(minMaxThis.X, minMaxRect.X, minMaxThis.Y, minMaxRect.Y))
                     return false;
             }
             return true;
@@ -140,8 +139,7 @@ namespace LevelEngine
                 LLcalc = Vector2.Dot(ll, proj[i]);
                 minMaxRect = CalcMinMax(URcalc, ULcalc, LRcalc, LLcalc);
 
-                bool axisCols = AxisCollides(minMaxThis.X, minMaxRect.X, minMaxThis.Y, minMaxRect.Y);
-                if (!axisCols)
+                if (!AxisCollides(minMaxThis.X, minMaxRect.X, minMaxThis.Y, minMaxRect.Y))
                     return false;
             }
             return true;

@@ -17,13 +17,13 @@ namespace LevelEngine
         public void FindClosestPlayer(List<Player> playerList)
         {
             closestPlayerDist = 999999;
-            double distance;
+            float distance;
 
             for (int i = 0; i < playerList.Count; i++)
             {
                 distance = Vector2.Distance(position, playerList[i].position);
                 if (distance < closestPlayerDist)
-                    closestPlayerDist = (float)distance;
+                    closestPlayerDist = distance;
             }
         }
 

@@ -76,7 +76,6 @@ namespace LevelEngine
                 }
 
 
-                int offset = (int)Math.Abs(closestPlayer.Center.X - Center.X);
                 
 
 

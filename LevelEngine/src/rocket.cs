@@ -153,9 +153,7 @@ namespace LevelEngine
             float relativeAngleToTargetCapped =
                 MathHelper.Clamp(relativeAngleToTarget, -turnSpeed, turnSpeed);
 
-            float newCurrentAngle = WrapAngle(currentAngle + relativeAngleToTargetCapped) * 180 / (float)Math.PI;
-
-            return newCurrentAngle;
+            return WrapAngle(currentAngle + relativeAngleToTargetCapped) * 180 / (float)Math.PI;
 
         }
 
