@@ -62,7 +62,7 @@ namespace LevelEngine
             weakPoints[1] = new Rectangle(0, 0, 850, 120);
             weakPoints[2] = new Rectangle(0, 0, 666, 274);
 
-            deathExplosionDist = 374.4f;
+            deathExplosionDist = 288 * scale;
             deathOrigin = new Vector2(0f, -235f) * scale;
 
             animBody.FramesPerSecond = 0;
@@ -93,31 +93,31 @@ namespace LevelEngine
 
             if (rightFacing)
             {
-                weakPoints[0].X = (int)(position.X - 331.5f);
-                weakPoints[0].Y = (int)(position.Y - 130f);
-                weakPoints[1].X = (int)(position.X - 399.09998f);
-                weakPoints[1].Y = (int)(position.Y - 240.49998f);
-                weakPoints[2].X = (int)(position.X - 348.4f);
-                weakPoints[2].Y = (int)(position.Y - 573.3f);
+                weakPoints[0].X = (int)(position.X - 255 * scale);
+                weakPoints[0].Y = (int)(position.Y - 100 * scale);
+                weakPoints[1].X = (int)(position.X - 307 * scale);
+                weakPoints[1].Y = (int)(position.Y - 185 * scale);
+                weakPoints[2].X = (int)(position.X - 268 * scale);
+                weakPoints[2].Y = (int)(position.Y - 441 * scale);
 
                 for (int c = 0; c < 5; c++)
                     cannonPos[c].X = (-146 + c * 74) * scale;
 
-                bombDoorPos.X = -97.5f;
+                bombDoorPos.X = -75 * scale;
             }
             else
             {
-                weakPoints[0].X = (int)(position.X - 211.9f);
-                weakPoints[0].Y = (int)(position.Y - 130f);
-                weakPoints[1].X = (int)(position.X - 399.09998f);
-                weakPoints[1].Y = (int)(position.Y - 240.49998f);
-                weakPoints[2].X = (int)(position.X - 240.49998f);
-                weakPoints[2].Y = (int)(position.Y - 573.3f);
+                weakPoints[0].X = (int)(position.X - 163 * scale);
+                weakPoints[0].Y = (int)(position.Y - 100 * scale);
+                weakPoints[1].X = (int)(position.X - 307 * scale);
+                weakPoints[1].Y = (int)(position.Y - 185 * scale);
+                weakPoints[2].X = (int)(position.X - 185 * scale);
+                weakPoints[2].Y = (int)(position.Y - 441 * scale);
 
                 for (int c = 0; c < 5; c++)
                     cannonPos[c].X = (-104 + c * 74) * scale;
 
-                bombDoorPos.X = -39;
+                bombDoorPos.X = -30 * scale;
             }
 
             if (rising)

@@ -68,7 +68,7 @@ namespace LevelEngine
 
             hitBoxes[0].X = (int)(position.X - 1350 * scale);
             hitBoxes[0].Y = (int)(position.Y + 120 * scale);
-            hitBoxes[1].X = (int)(position.X - 1600 * scale);
+            hitBoxes[1].X = (int)(position.X - bodyWidth * scale);
             hitBoxes[1].Y = (int)(position.Y + 720 * scale);
             weakPoints[0].X = (int)(position.X + eyeOffset.X - 80 * scale);
             weakPoints[0].Y = (int)(position.Y + eyeOffset.Y - 80 * scale);

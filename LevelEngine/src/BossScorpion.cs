@@ -10,7 +10,7 @@ namespace LevelEngine
     public class BossScorpion : Boss
     {
         /* Sprite Sheet and Animation Related Code */
-        /* Make sure AnimationFrame constructor reflects the size of the sprites drawn */
+        /* Make sure FrameAnimation constructor reflects the size of the sprites drawn */
         private FrameAnimation body = new FrameAnimation(1, 543, 224, 16, 32);
         private FrameAnimation bodyTats = new FrameAnimation(1, 454, 148, 612, 46);
         private FrameAnimation wheelBase = new FrameAnimation(1, 178, 178, 1095, 7);
