@@ -18,7 +18,7 @@ namespace LevelEngine
 
         public static class Weapon
         {
-            public const int HookShot = 9;
+            public const int Boomerang = 9;
         }
         public static int ScreenWidth = 1280;
         public static int ScreenHeight = 720;

@@ -226,7 +226,7 @@ namespace Plague
                         GutSpew(EnemiesOnScreen[q], (EnemiesOnScreen[q].alive ? 4 : 10));
                     }
 
-                if (a.timer > 10 && a.player.weaponEquip == Engine.Weapon.HookShot && !godMode && a.RectsColliding(a.player.rect))
+                if (a.timer > 10 && a.player.weaponEquip == Engine.Weapon.Boomerang && !godMode && a.RectsColliding(a.player.rect))
                 {
                     a.alive = false;
                     a.player.ammo++;
