@@ -611,7 +611,7 @@ namespace Plague
                 }
             }
 
-            IEnumerable<WallStandard> mergeableWalls = Enumerable.Where(wallGrid.OfType<WallStandard>(), (WallStandard item) => !item.jumpThrough && !item.breakable && !item.lemming);
+            IEnumerable<WallStandard> mergeableWalls = wallGrid.OfType<WallStandard>().Where(item => !item.jumpThrough && !item.breakable && !item.lemming);
             foreach (WallStandard wall in mergeableWalls)
             {
                 for (int i = 1; i < tileSheetLayer.Width - 1 - wall.cellX; i++)
@@ -627,7 +627,7 @@ namespace Plague
                 }
             }
 
-            mergeableWalls = Enumerable.Where(wallGrid.OfType<WallStandard>(), (WallStandard item) => !item.jumpThrough && !item.breakable && !item.lemming);
+            mergeableWalls = wallGrid.OfType<WallStandard>().Where(item => !item.jumpThrough && !item.breakable && !item.lemming);
             foreach (WallStandard wall in mergeableWalls)
             {
                 for (int j = 1; j < tileSheetLayer.Height - 1 - wall.cellY; j++)
@@ -643,7 +643,7 @@ namespace Plague
                 }
             }
 
-            mergeableWalls = Enumerable.Where(wallGrid.OfType<WallStandard>(), (WallStandard item) => item.jumpThrough && item.shootThrough);
+            mergeableWalls = wallGrid.OfType<WallStandard>().Where(item => item.jumpThrough && item.shootThrough);
             foreach (WallStandard wall in mergeableWalls)
             {
                 for (int i = 1; i < tileSheetLayer.Width - 1 - wall.cellX; i++)
@@ -659,7 +659,7 @@ namespace Plague
                 }
             }
 
-            IEnumerable<DamageOverTime> damageTiles = Enumerable.Where(damageGrid.OfType<DamageOverTime>(), (DamageOverTime item) => item != null);
+            IEnumerable<DamageOverTime> damageTiles = damageGrid.OfType<DamageOverTime>().Where(item => item != null);
             foreach (DamageOverTime tile in damageTiles)
             {
                 for (int i = 1; i < tileSheetLayer.Width - 1 - tile.cellX; i++)
